@@ -73,10 +73,10 @@ namespace EvnoMex
             // green.
             float gray = (xmax>xmin)?Math0D.Interpolate(x, xmin, -1, xmax, +1):0;
             // Each channel's 0..1 weight is scaled to 0..255. Example: gray -1 gives blue weight
-            // Basef(-0.5) = 1 and red weight 0, so the colour is (0,0,255).
-            int r = Convert.ToInt32(Math.Round(Math0D.Interpolate(Red(gray), -1.0, 0.0, 1.0, 255.0)));
-            int g = Convert.ToInt32(Math.Round(Math0D.Interpolate(Green(gray), -1.0, 0.0, 1.0, 255.0)));
-            int b = Convert.ToInt32(Math.Round(Math0D.Interpolate(Blue(gray), -1.0, 0.0, 1.0, 255.0)));
+            // Basef(-0.5) = 0.5 and red weight 0, so the colour is (0,0,128).
+            int r = Convert.ToInt32(Math.Round(Math0D.Interpolate(Red(gray), 0.0, 0.0, 1.0, 255.0)));
+            int g = Convert.ToInt32(Math.Round(Math0D.Interpolate(Green(gray), 0.0, 0.0, 1.0, 255.0)));
+            int b = Convert.ToInt32(Math.Round(Math0D.Interpolate(Blue(gray), 0.0, 0.0, 1.0, 255.0)));
             return Color.FromArgb(r, g, b); ;
         }
         /// <summary>

@@ -57,7 +57,7 @@ namespace EvnoMex
 			// vector, so A = B = C = 0.
 			Point3L n = t.VectorialProduct(t1);
 			// D = -AX0 - BY0 - CZ0
-			double D = ScalarProduct(n);
+			double D = -ScalarProduct(n);
 			// Coefficients are returned in the order A, B, C, D.
 			return new double[] { n.X, n.Y, n.Z, D };
 		}

@@ -38,7 +38,7 @@ namespace EvnoMex
 			macAddress = macAddress0;
 			toolName = toolName0;
 			csvFileDir = csvFileDir0;
-			UriBase = "http://usage-api.example/api/";       // Production
+			UriBase = Environment.GetEnvironmentVariable("EVNOMEX_USAGE_API") ?? "http://usage-api.example/api/";       // Production
 
 			// Transfer local csv file to server
 			CopyCsvToServer();
