@@ -6,8 +6,6 @@ using DHI.Generic.MikeZero.DFS;
 using DHI.Generic.MikeZero.DFS.dfs123;
 using DHI.Projections;
 using EvnoMex;
-using DHI.Generic.MikeZero.DFS.mdfs;
-using DHI.Generic.MikeZero.DFS.dfsu;
 
 namespace EvnoMex
 {

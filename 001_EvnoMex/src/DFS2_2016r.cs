@@ -9,7 +9,6 @@ using DHI.Generic.MikeZero.DFS.dfs123; // Dfs123Builder
 using DHI.Projections; // Cartography
 using System.Drawing;
 using System.Linq;
-using DHI.Generic.MikeZero.DFS.mesh;
 
 namespace EvnoMex {
     public partial class DFS2_2016r {

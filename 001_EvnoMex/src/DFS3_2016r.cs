@@ -6,7 +6,6 @@ using System.Drawing;
 using DHI.Generic.MikeZero;
 using DHI.Generic.MikeZero.DFS;
 using DHI.Generic.MikeZero.DFS.dfs123;
-using DHI.Generic.MikeZero.DFS.mesh;
 using DHI.Projections;
 
 namespace EvnoMex
