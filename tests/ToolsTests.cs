@@ -5,13 +5,18 @@ using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
+// The tests share windows, the current folder and environment settings, so they run one by one.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace EvnoMex.Tests
 {
     public class ToolsTests
     {
         internal static T Field<T>(object o, string name)
         {
-            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+            Type t = o.GetType();
+            while (t.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance) == null) t = t.BaseType;
+            return (T)t.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
         }
         internal static string TempDir()
         {

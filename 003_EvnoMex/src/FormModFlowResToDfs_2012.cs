@@ -14,8 +14,8 @@ namespace EvnoMex
 		private const int _nXYmax = 10000; // Maximum number of cells in a row or column, when a square grid is defined
 
 		// Class objects
-		private DFS2_2012r _dfs2FileOut;
-		private DFS3_2012r _dfs3FileOut;
+		private DFS2_2016r _dfs2FileOut;
+		private DFS3_2016r _dfs3FileOut;
 		private EUM_2012r _EUM;
 		private ModFlowBinaryFile _binaryFile;
 		private ModFlowAsciiFile _asciiFile;
@@ -120,8 +120,8 @@ namespace EvnoMex
 		{
 			InitializeComponent();
 
-			_dfs2FileOut = new DFS2_2012r();
-			_dfs3FileOut = new DFS3_2012r();
+			_dfs2FileOut = new DFS2_2016r();
+			_dfs3FileOut = new DFS3_2016r();
 			_EUM = new EUM_2012r();
 			if (!_EUM.okRead)
 				Close();
@@ -814,13 +814,16 @@ namespace EvnoMex
 						_dfs3FileOut.kI++;
 					}
 				_dfs2FileOut.kT++; _dfs3FileOut.kT++;
-				toolStripProgressBar1.Value = (_dfs3FileOut.kT / _dfs3FileOut.nT) * toolStripProgressBar1.Maximum;
+				toolStripProgressBar1.Value = _dfs3FileOut.kT * toolStripProgressBar1.Maximum / _dfs3FileOut.nT;
 			}
 			S = "dfs2 and dfs3 files created succesfully.";
 			_logfile.WriteLine(S);
 			toolStripStatusLabel1.Text = S;
 			_dfs3FileOut.Close();
 			_dfs2FileOut.Close();
+			// With a name file read, the DIS geometry is written too, on the same output grid.
+			if (_DisFileData1 != null)
+				saveInputMatrices();
 			if (!_quietMode)
 				_logfile.Display();
 			tabControl1.Enabled = true;
@@ -982,6 +985,95 @@ namespace EvnoMex
 			}
 			_dfs3FileOut.Close();
 			#endregion
+		}
+
+		/// <summary>
+		/// Fills the output headers as the write loops read them and creates the files ready for
+		/// WriteMatrix, named after the input file (name_ext.dfs2/.dfs3) in its folder. For the
+		/// result file: one dfs2 item per checked item, species and layer, one dfs3 item per
+		/// checked item and species, over its time steps. okInput: the DIS geometry of the name
+		/// file as a dfs3 with top, bottom and thickness, one time step. MODFLOW results carry no
+		/// calendar date, so the time axis starts on 1 January 2000 and runs over the total times
+		/// of the results, taken as seconds. Quiet mode overwrites without asking.
+		/// </summary>
+		private bool CreateEmptyDfsFiles(float dxy, int nX, int nY, bool okInput)
+		{
+			bool okBinary = _binaryFile.nHeaders > 0;
+			string[] textU = okBinary ? _binaryFile.textU : _asciiFile.textU;
+			float[] totimU = okBinary ? _binaryFile.totimU : _asciiFile.totimU;
+			int nT = okBinary ? _binaryFile.nTimeSteps : _asciiFile.nTimeSteps;
+			int nTran = okBinary ? _binaryFile.nTran : 1;
+			int nLay = okBinary ? _binaryFile.nLay : _asciiFile.nLay;
+			// Without a result file read there is nothing to create.
+			if (!okInput && nT == 0)
+				return false;
+			string fileIn = textBox_NameIn.Text;
+			string path = _currentRegistration.FilePath[1];
+			List<string> names2 = new List<string>();
+			List<string> names3 = new List<string>();
+			if (okInput)
+			{
+				fileIn = textBox_InputNameIn.Text;
+				path = _currentRegistration.FilePath[2];
+				nT = 1;
+				nLay = _DisFileData1.LayerCount;
+				names3.AddRange(new string[] { "Top", "Bottom", "Thickness" });
+			}
+			else
+			{
+				foreach (int item in checkedListBox_ItemList.CheckedIndices)
+					for (int j = 0; j < nTran; j++)
+					{
+						string S = textU[item] + (nTran > 1 ? ", species " + (j + 1).ToString("0") : "");
+						names3.Add(S);
+						for (int l = 0; l < nLay; l++)
+							names2.Add(S + ", layer " + (l + 1).ToString("0"));
+					}
+			}
+			string root = Path.GetFileNameWithoutExtension(fileIn) + "_" + Path.GetExtension(fileIn).TrimStart('.');
+			DateTime[] T = { new DateTime(2000, 1, 1) };
+			double T0 = okInput ? 0 : totimU[0];
+			double dT = nT > 1 ? (totimU[nT - 1] - totimU[0]) / (nT - 1.0) : 1;
+			DHI.Generic.MikeZero.eumQuantity quantity = new DHI.Generic.MikeZero.eumQuantity(DHI.Generic.MikeZero.eumItem.eumIItemUndefined, DHI.Generic.MikeZero.eumUnit.eumUUnitUndefined);
+
+			if (!okInput)
+			{
+				_dfs2FileOut = new DFS2_2016r();
+				_dfs2FileOut.FilePath = path;
+				_dfs2FileOut.FileName = root + ".dfs2";
+				_dfs2FileOut.nX = nX; _dfs2FileOut.nY = nY; _dfs2FileOut.dX = dxy; _dfs2FileOut.dY = dxy;
+				_dfs2FileOut.nT = nT; _dfs2FileOut.T0 = T0; _dfs2FileOut.dT = dT; _dfs2FileOut.T = T;
+				_dfs2FileOut.NoDataValue = 1e-35f;
+				_dfs2FileOut.nI = names2.Count;
+				_dfs2FileOut.NameI = names2.ToArray();
+				_dfs2FileOut.QuantityI = Enumerable.Repeat(quantity, names2.Count).ToArray();
+				_dfs2FileOut.NameIs = new string[0];
+				if (!_dfs2FileOut.CreateEmptyFile(textBox_NameIn.Text, "ModFlowResToDfs", 1, _quietMode, true))
+				{
+					_logfile.WriteLine("Error creating " + Path.Combine(path, _dfs2FileOut.FileName));
+					return false;
+				}
+				_logfile.WriteLine("dfs2 file: " + Path.Combine(path, _dfs2FileOut.FileName));
+			}
+			_dfs3FileOut = new DFS3_2016r();
+			_dfs3FileOut.FilePath = path;
+			_dfs3FileOut.FileName = root + ".dfs3";
+			_dfs3FileOut.nX = nX; _dfs3FileOut.nY = nY; _dfs3FileOut.nZ = nLay;
+			_dfs3FileOut.dX = dxy; _dfs3FileOut.dY = dxy; _dfs3FileOut.dZ = 1;
+			_dfs3FileOut.nT = nT; _dfs3FileOut.T0 = T0; _dfs3FileOut.dT = dT; _dfs3FileOut.T = T;
+			_dfs3FileOut.NoDataValue = 1e-35f;
+			_dfs3FileOut.nI = names3.Count;
+			_dfs3FileOut.NameI = names3.ToArray();
+			_dfs3FileOut.QuantityI = Enumerable.Repeat(quantity, names3.Count).ToArray();
+			_dfs3FileOut.NameIs = new string[0];
+			if (!_dfs3FileOut.CreateEmptyFile(fileIn, "ModFlowResToDfs", 1, _quietMode, true))
+			{
+				_logfile.WriteLine("Error creating " + Path.Combine(path, _dfs3FileOut.FileName));
+				_dfs2FileOut.Close();
+				return false;
+			}
+			_logfile.WriteLine("dfs3 file: " + Path.Combine(path, _dfs3FileOut.FileName));
+			return true;
 		}
 
 		#endregion
