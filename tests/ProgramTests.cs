@@ -14,8 +14,7 @@ namespace EvnoMex.Tests
         static ProgramTests()
         {
             // Usage tracking talks to a closed port, and Log.Display finds the notepad stand-in.
-            if (Environment.GetEnvironmentVariable("EVNOMEX_USAGE_API") == null)
-                Environment.SetEnvironmentVariable("EVNOMEX_USAGE_API", "http://127.0.0.1:9/api/");
+            Environment.SetEnvironmentVariable("EVNOMEX_USAGE_API", "http://127.0.0.1:9/api/");
             string stubs = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "stubs"));
             Environment.SetEnvironmentVariable("PATH", stubs + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
         }

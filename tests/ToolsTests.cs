@@ -25,30 +25,62 @@ namespace EvnoMex.Tests
             return d;
         }
 
-        [Fact]
-        public void T1_AboutDialogShowsTrialStateAndBuilds()
+        /// <summary>
+        /// Opens the About dialog in a folder whose *.swidtag names userBuild.
+        /// </summary>
+        static FormAbout About(Registration reg, string userBuild)
         {
             string dir = TempDir();
-            File.WriteAllText(Path.Combine(dir, "toolbox.swidtag"), "<swid:software_identification_tag>\n<swid:name id=\"version_name\">0.0.1</swid:name>\n</swid:software_identification_tag>");
+            File.WriteAllText(Path.Combine(dir, "toolbox.swidtag"), "<swid:software_identification_tag>\n<swid:name id=\"version_name\">" + userBuild + "</swid:name>\n</swid:software_identification_tag>");
             string cwd = Directory.GetCurrentDirectory();
             Directory.SetCurrentDirectory(dir);
             try
             {
-                Registration reg = new Registration("ModFlowResToDfs");
-                using (FormAbout about = new FormAbout(reg, "Tool to Convert ModFlow Results into dfs Files"))
-                {
-                    about.Show();
-                    Assert.Equal(reg.MacAddress, Field<TextBox>(about, "textBox_Mac_address").Text);
-                    Assert.Equal("Trial version", Field<Label>(about, "label_Verified").Text);
-                    Assert.Equal("User Build: 0.0.1", Field<Label>(about, "labelUserBuild").Text);
-                    string latest = Field<Label>(about, "labelLatestBuild").Text;
-                    Assert.StartsWith("Latest Build:", latest);
-                    Assert.NotEqual("Latest Build: 0.0.1", latest);
-                    Assert.True(Field<Button>(about, "buttonDownload").Visible);
-                    about.Close();
-                }
+                FormAbout about = new FormAbout(reg, "Tool to Convert ModFlow Results into dfs Files");
+                about.Show();
+                return about;
             }
             finally { Directory.SetCurrentDirectory(cwd); }
+        }
+
+        [Fact]
+        public void T1_AboutDialogShowsTrialStateAndComparesBuilds()
+        {
+            // The build database stand-in (stubs/services) holds the latest build.
+            string saved = Environment.GetEnvironmentVariable("EVNOMEX_BUILD_DB_HOST");
+            Environment.SetEnvironmentVariable("EVNOMEX_BUILD_DB_HOST", "127.0.0.1");
+            try
+            {
+                using (MySql.Data.MySqlClient.MySqlConnection db = new MySql.Data.MySqlClient.MySqlConnection("server=127.0.0.1;uid=root;pwd=<password>;database=tut;"))
+                {
+                    db.Open();
+                    MySql.Data.MySqlClient.MySqlCommand cmd = new MySql.Data.MySqlClient.MySqlCommand("REPLACE INTO Build (id, Number) VALUES (@id, @number);", db);
+                    cmd.Parameters.AddWithValue("@id", 1);
+                    cmd.Parameters.AddWithValue("@number", "2.0.7");
+                    cmd.ExecuteNonQuery();
+                }
+                Registration reg = new Registration("ModFlowResToDfs");
+                using (FormAbout about = About(reg, "2.0.7"))
+                {
+                    Assert.Equal(reg.MacAddress, Field<TextBox>(about, "textBox_Mac_address").Text);
+                    Assert.Equal("Trial version", Field<Label>(about, "label_Verified").Text);
+                    Assert.Equal("User Build: 2.0.7", Field<Label>(about, "labelUserBuild").Text);
+                    Assert.Equal("You have the latest build", Field<Label>(about, "labelLatestBuild").Text);
+                    Assert.False(Field<Button>(about, "buttonDownload").Visible);
+                }
+                using (FormAbout about = About(reg, "2.0.6"))
+                {
+                    Assert.Equal("Latest Build: 2.0.7", Field<Label>(about, "labelLatestBuild").Text);
+                    Assert.True(Field<Button>(about, "buttonDownload").Visible);
+                }
+                Environment.SetEnvironmentVariable("EVNOMEX_BUILD_DB_HOST", "127.0.0.2");
+                using (FormAbout about = About(reg, "2.0.7"))
+                {
+                    Assert.Equal("Latest Build: Connection Error", Field<Label>(about, "labelLatestBuild").Text);
+                    Assert.True(Field<Button>(about, "buttonDownload").Visible);
+                }
+            }
+            finally { Environment.SetEnvironmentVariable("EVNOMEX_BUILD_DB_HOST", saved); }
         }
 
         [Fact]
@@ -92,6 +124,37 @@ namespace EvnoMex.Tests
                 // Replay with the service still down keeps the row for later.
                 new UsageTracking("AABBCCDDEEFF", "ModFlowResToDfs", dir);
                 Assert.Single(File.ReadAllLines(csv));
+            }
+            finally { Environment.SetEnvironmentVariable("EVNOMEX_USAGE_API", saved); }
+        }
+
+        [Fact]
+        public void T3_UsageIdsExecutionsReplayAndStatsOnTheService()
+        {
+            // The usage web service stand-in (stubs/services) listens here.
+            string saved = Environment.GetEnvironmentVariable("EVNOMEX_USAGE_API");
+            Environment.SetEnvironmentVariable("EVNOMEX_USAGE_API", "http://127.0.0.1:5080/api/");
+            try
+            {
+                string dir = TempDir(), mac = Guid.NewGuid().ToString("N").Substring(0, 12), tool = "Tool" + Guid.NewGuid().ToString("N").Substring(0, 8);
+                int today = (int)DateTime.Now.Subtract(new DateTime(2015, 1, 1)).TotalDays;
+                // A row kept while the service was down is replayed, then the file goes.
+                File.WriteAllText(Path.Combine(dir, "usagetmp"), mac + "," + tool + "," + (today - 3) + ",4\n");
+                UsageTracking ut = new UsageTracking(mac, tool, dir);
+                Assert.False(File.Exists(Path.Combine(dir, "usagetmp")));
+                ut.nExecutions = 2;
+                Assert.True(ut.Record());
+                Assert.False(File.Exists(Path.Combine(dir, "usagetmp")));
+                Assert.True(ut.UpdateToolDateTime(new DateTime(2026, 5, 1), tool));
+
+                string[] names; int[] sessions, exec, pcs; int total;
+                Assert.True(ut.GetUsageStats(0, today - 3, today, out names, out sessions, out exec, out pcs, out total));
+                int k = Array.IndexOf(names, tool);
+                Assert.Equal(new[] { 2, 6, 1, 1 }, new[] { sessions[k], exec[k], pcs[k], total });
+                Assert.True(ut.GetUsageStats(0, today, today, out names, out sessions, out exec, out pcs, out total));
+                Assert.Equal(new[] { 1, 2 }, new[] { sessions[k], exec[k] });
+                Assert.True(ut.GetUsageStats(1, today - 3, today, out names, out sessions, out exec, out pcs, out total));
+                Assert.Equal(0, sessions[k]);
             }
             finally { Environment.SetEnvironmentVariable("EVNOMEX_USAGE_API", saved); }
         }

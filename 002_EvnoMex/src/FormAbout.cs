@@ -83,7 +83,7 @@ namespace EvnoMex
             #region Build
 
             //Get build version if connected
-            string connectionString = "server=builds.toolbox-vendor.example;uid=root;pwd=<password>;database=tut;default command timeout=2;";
+            string connectionString = "server=" + (Environment.GetEnvironmentVariable("EVNOMEX_BUILD_DB_HOST") ?? "builds.toolbox-vendor.example") + ";uid=root;pwd=<password>;database=tut;default command timeout=2;";
             MySqlConnection mySqlConnection = new MySqlConnection();
             mySqlConnection.ConnectionString = connectionString;
 
