@@ -178,6 +178,8 @@ namespace EvnoMex.Tests
             Assert.Equal(Nd, fine.Values[3, 5]);
             Assert.Equal(110f, fine.Values[3, 3]);
             Assert.True(fine.CheckGridMatch(fine.Clone()));
+            string message = ProgramTests.Answer(() => Assert.False(fine.CheckGridMatch(orig)), null, null);
+            Assert.Contains("nX: 6 != 3", message);
 
             // Across projections: a grid turned by 90 degrees around the same origin.
             orig.MzCart = new DHI.Projections.Cartography("NON-UTM", 1, 50, 0);

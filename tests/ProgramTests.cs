@@ -31,7 +31,7 @@ namespace EvnoMex.Tests
         /// Runs action while a timer answers its modal dialog, as a user would: a file dialog gets
         /// fileName and Open, a message box OK, whose text is returned.
         /// </summary>
-        static string Answer(Action action, FileDialog dialog, string fileName)
+        internal static string Answer(Action action, FileDialog dialog, string fileName)
         {
             string seen = null;
             Timer timer = new Timer() { Interval = 300 };

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using DHI.Generic.MikeZero;
 using DHI.Generic.MikeZero.DFS;
@@ -49,26 +50,10 @@ namespace EvnoMex
             MzCart.Geo2Proj(Longitude, Latitude, out Easting, out Northing);
             GetSouthing();
 
-            nI = Dfs2File.ItemInfo.Count;
-            NameI = new string[nI];
-            QuantityI = new eumQuantity[nI];
-            ListI = new string[nI];
-            for (int k = 0; k < nI; k++)
-            {
-                NameI[k] = Dfs2File.ItemInfo[k].Name;
-                QuantityI[k] = Dfs2File.ItemInfo[k].Quantity;
-                ListI[k] = DFS0_2016r.ItemListText(NameI[k], QuantityI[k]);
-            }
-            nIs = Dfs2File.StaticItemCount;
-            NameIs = new string[nIs];
-            QuantityIs = new eumQuantity[nIs];
-            ListIs = new string[nIs];
-            for (int k = 0; k < nIs; k++)
-            {
-                NameIs[k] = Dfs2File.StaticItemInfo(k + 1).Name;
-                QuantityIs[k] = Dfs2File.StaticItemInfo(k + 1).Quantity;
-                ListIs[k] = DFS0_2016r.ItemListText(NameIs[k], QuantityIs[k]);
-            }
+            DFS2_2016r.GetItems(Dfs2File.ItemInfo, out nI, out NameI, out QuantityI, out ListI);
+            List<IDfsDynamicItemInfo> statics = new List<IDfsDynamicItemInfo>();
+            for (int k = 0; k < Dfs2File.StaticItemCount; k++) statics.Add(Dfs2File.StaticItemInfo(k + 1));
+            DFS2_2016r.GetItems(statics, out nIs, out NameIs, out QuantityIs, out ListIs);
             OkHeader = true;
             if (okReadValues)
             {
@@ -77,6 +62,23 @@ namespace EvnoMex
                 Dfs2File.Reset();
             }
             if (okClose) Close();
+        }
+
+        /// <summary>
+        /// Names, quantities and list texts of the items.
+        /// </summary>
+        internal static void GetItems(IList<IDfsDynamicItemInfo> items, out int n, out string[] names, out eumQuantity[] quantities, out string[] list)
+        {
+            n = items.Count;
+            names = new string[n];
+            quantities = new eumQuantity[n];
+            list = new string[n];
+            for (int k = 0; k < n; k++)
+            {
+                names[k] = items[k].Name;
+                quantities[k] = items[k].Quantity;
+                list[k] = DFS0_2016r.ItemListText(names[k], quantities[k]);
+            }
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using DHI.Generic.MikeZero;
 using DHI.Generic.MikeZero.DFS;
@@ -51,26 +52,10 @@ namespace EvnoMex
             MzCart.Geo2Proj(Longitude, Latitude, out Easting, out Northing);
             GetSouthing();
 
-            nI = Dfs3File.ItemInfo.Count;
-            NameI = new string[nI];
-            QuantityI = new eumQuantity[nI];
-            ListI = new string[nI];
-            for (int k = 0; k < nI; k++)
-            {
-                NameI[k] = Dfs3File.ItemInfo[k].Name;
-                QuantityI[k] = Dfs3File.ItemInfo[k].Quantity;
-                ListI[k] = DFS0_2016r.ItemListText(NameI[k], QuantityI[k]);
-            }
-            nIs = Dfs3File.StaticItemCount;
-            NameIs = new string[nIs];
-            QuantityIs = new eumQuantity[nIs];
-            ListIs = new string[nIs];
-            for (int k = 0; k < nIs; k++)
-            {
-                NameIs[k] = Dfs3File.StaticItemInfo(k + 1).Name;
-                QuantityIs[k] = Dfs3File.StaticItemInfo(k + 1).Quantity;
-                ListIs[k] = DFS0_2016r.ItemListText(NameIs[k], QuantityIs[k]);
-            }
+            DFS2_2016r.GetItems(Dfs3File.ItemInfo, out nI, out NameI, out QuantityI, out ListI);
+            List<IDfsDynamicItemInfo> statics = new List<IDfsDynamicItemInfo>();
+            for (int k = 0; k < Dfs3File.StaticItemCount; k++) statics.Add(Dfs3File.StaticItemInfo(k + 1));
+            DFS2_2016r.GetItems(statics, out nIs, out NameIs, out QuantityIs, out ListIs);
             OkHeader = true;
             if (okReadValues)
             {
