@@ -46,7 +46,6 @@ namespace EvnoMex.Tests
                     }
                 if (dialog != null && F<Form>(dialog, "form").Visible)
                 {
-                    timer.Stop();
                     F<ComboBox>(dialog, "fileNameComboBox").Text = fileName;
                     F<Button>(dialog, "openSaveButton").PerformClick();
                 }
@@ -245,6 +244,12 @@ namespace EvnoMex.Tests
                     .Select(n => F<TextBox>(form, "textBox_" + n).Text));
                 F<TextBox>(form, "textBox_cellsizeOut").Text = "5";
                 Assert.Equal(new[] { "12", "10" }, new[] { "nXOut", "nYOut" }.Select(n => F<TextBox>(form, "textBox_" + n).Text));
+                // A name file without a DIS package is refused and the boxes are cleared.
+                string dir = ToolsTests.TempDir();
+                File.WriteAllText(Path.Combine(dir, "bad.nam"), "BAS6 1 m.ba6\n");
+                string message = Answer(() => Call(form, "button_InputFileIn_Click", null, EventArgs.Empty), F<OpenFileDialog>(form, "openFileDialog_InputFileIn"), Path.Combine(dir, "bad.nam"));
+                Assert.StartsWith("Error encountered while reading MODFLOW Name file", message);
+                Assert.Equal("0", F<TextBox>(form, "textBox_NLAY").Text);
             }
         }
 
