@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using DHI.Generic.MikeZero;
 using DHI.Generic.MikeZero.DFS;
@@ -35,19 +36,10 @@ namespace EvnoMex
             nT = Dfs0File.NumberOfTimeSteps;
             T = ReadTimes(Dfs0File, nT);
 
-            nI = Dfs0File.ItemInfo.Count;
-            NameI = new string[nI];
-            QuantityI = new eumQuantity[nI];
+            IList<IDfsDynamicItemInfo> items = Dfs0File.ItemInfo;
+            GetItems(items, out nI, out NameI, out QuantityI, out ListI);
             DataValueTypeI = new DataValueType[nI];
-            ListI = new string[nI];
-            for (int ki = 0; ki < nI; ki++)
-            {
-                IDfsDynamicItemInfo item = Dfs0File.ItemInfo[ki];
-                NameI[ki] = item.Name;
-                QuantityI[ki] = item.Quantity;
-                DataValueTypeI[ki] = item.ValueType;
-                ListI[ki] = ItemListText(item.Name, item.Quantity);
-            }
+            for (int ki = 0; ki < nI; ki++) DataValueTypeI[ki] = items[ki].ValueType;
             OkHeader = true;
             if (okClose) Close();
         }
@@ -86,9 +78,21 @@ namespace EvnoMex
             return t;
         }
 
-        internal static string ItemListText(string name, eumQuantity quantity)
+        /// <summary>
+        /// Names, quantities and list texts ("name (item, unit)") of the items.
+        /// </summary>
+        internal static void GetItems(IList<IDfsDynamicItemInfo> items, out int n, out string[] names, out eumQuantity[] quantities, out string[] list)
         {
-            return name + " (" + quantity.ItemDescription + ", " + quantity.UnitAbbreviation + ")";
+            n = items.Count;
+            names = new string[n];
+            quantities = new eumQuantity[n];
+            list = new string[n];
+            for (int k = 0; k < n; k++)
+            {
+                names[k] = items[k].Name;
+                quantities[k] = items[k].Quantity;
+                list[k] = names[k] + " (" + quantities[k].ItemDescription + ", " + quantities[k].UnitAbbreviation + ")";
+            }
         }
     }
 }

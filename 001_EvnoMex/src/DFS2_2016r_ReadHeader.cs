@@ -50,10 +50,10 @@ namespace EvnoMex
             MzCart.Geo2Proj(Longitude, Latitude, out Easting, out Northing);
             GetSouthing();
 
-            DFS2_2016r.GetItems(Dfs2File.ItemInfo, out nI, out NameI, out QuantityI, out ListI);
+            DFS0_2016r.GetItems(Dfs2File.ItemInfo, out nI, out NameI, out QuantityI, out ListI);
             List<IDfsDynamicItemInfo> statics = new List<IDfsDynamicItemInfo>();
             for (int k = 0; k < Dfs2File.StaticItemCount; k++) statics.Add(Dfs2File.StaticItemInfo(k + 1));
-            DFS2_2016r.GetItems(statics, out nIs, out NameIs, out QuantityIs, out ListIs);
+            DFS0_2016r.GetItems(statics, out nIs, out NameIs, out QuantityIs, out ListIs);
             OkHeader = true;
             if (okReadValues)
             {
@@ -62,23 +62,6 @@ namespace EvnoMex
                 Dfs2File.Reset();
             }
             if (okClose) Close();
-        }
-
-        /// <summary>
-        /// Names, quantities and list texts of the items.
-        /// </summary>
-        internal static void GetItems(IList<IDfsDynamicItemInfo> items, out int n, out string[] names, out eumQuantity[] quantities, out string[] list)
-        {
-            n = items.Count;
-            names = new string[n];
-            quantities = new eumQuantity[n];
-            list = new string[n];
-            for (int k = 0; k < n; k++)
-            {
-                names[k] = items[k].Name;
-                quantities[k] = items[k].Quantity;
-                list[k] = DFS0_2016r.ItemListText(names[k], quantities[k]);
-            }
         }
     }
 }

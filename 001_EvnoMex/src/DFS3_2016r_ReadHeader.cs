@@ -52,10 +52,10 @@ namespace EvnoMex
             MzCart.Geo2Proj(Longitude, Latitude, out Easting, out Northing);
             GetSouthing();
 
-            DFS2_2016r.GetItems(Dfs3File.ItemInfo, out nI, out NameI, out QuantityI, out ListI);
+            DFS0_2016r.GetItems(Dfs3File.ItemInfo, out nI, out NameI, out QuantityI, out ListI);
             List<IDfsDynamicItemInfo> statics = new List<IDfsDynamicItemInfo>();
             for (int k = 0; k < Dfs3File.StaticItemCount; k++) statics.Add(Dfs3File.StaticItemInfo(k + 1));
-            DFS2_2016r.GetItems(statics, out nIs, out NameIs, out QuantityIs, out ListIs);
+            DFS0_2016r.GetItems(statics, out nIs, out NameIs, out QuantityIs, out ListIs);
             OkHeader = true;
             if (okReadValues)
             {
