@@ -13,7 +13,9 @@ namespace EvnoMex.Tests
 
         static DFS0_2016r NewDfs0(string dir, TimeAxisType type, DateTime[] t, float[,] v, eumUnit unit)
         {
-            DFS0_2016r d = new DFS0_2016r() { FilePath = dir, FileName = "ts.dfs0", TType = type, TUnit = eumUnit.eumUsec, T0 = 0, dT = 3600, T = t, nT = t.Length };
+            // Non-equidistant axes in minutes: their times are still written in seconds.
+            eumUnit tUnit = type == TimeAxisType.CalendarNonEquidistant ? eumUnit.eumUminute : eumUnit.eumUsec;
+            DFS0_2016r d = new DFS0_2016r() { FilePath = dir, FileName = "ts.dfs0", TType = type, TUnit = tUnit, T0 = 0, dT = 3600, T = t, nT = t.Length };
             d.nI = v.GetLength(0);
             d.NameI = new string[d.nI];
             d.QuantityI = new eumQuantity[d.nI];
@@ -101,6 +103,13 @@ namespace EvnoMex.Tests
             Assert.Equal(new[] { T0, T0.AddDays(1) }, d.T);
             Assert.Equal(new float[,] { { 2, 15 } }, d.Values);
             Assert.False(DFS0_2016r.CreateDailyAve(dir, "missing.dfs0", "x.dfs0", true, 0, 0));
+            // An hourly equidistant file over midnight gives days a day apart.
+            string dirH = ToolsTests.TempDir();
+            DFS0_2016r h = NewDfs0(dirH, TimeAxisType.CalendarEquidistant, new[] { T0.AddHours(-2), T0.AddHours(-1), T0, T0.AddHours(1) }, new float[,] { { 1, 3, 10, 20 } }, eumUnit.eumUmeter);
+            h.WriteMatrix(true, 0, 0);
+            h.Close();
+            Assert.True(DFS0_2016r.CreateDailyAve(dirH, "ts.dfs0", "daily.dfs0", true, 0, 0));
+            Assert.Equal(new[] { T0.AddDays(-1), T0 }, new DFS0_2016r(dirH, "daily.dfs0", false).T);
 
             DFS0_2016r s = new DFS0_2016r(dir, "ts.dfs0", false);
             s.ReadMatrix();
@@ -148,8 +157,8 @@ namespace EvnoMex.Tests
             DFS2_2016r d = new DFS2_2016r() { nX = 4, nY = 2, NoDataValue = Nd, Values = new float[,] { { 0, 1, 2, 3 }, { 4, 5, 6, Nd } } };
             d.GetPreview(8, 4, 0, 6, 0);
             Assert.Equal(new System.Drawing.Size(8, 4), d.Preview.Size);
-            Assert.Equal(new[] { 2, 4, 6, 8 }, d.PreviewKXc);
-            Assert.Equal(new[] { 4, 2 }, d.PreviewKYc);
+            Assert.Equal(new[] { 1, 3, 5, 7 }, d.PreviewKXc);
+            Assert.Equal(new[] { 3, 1 }, d.PreviewKYc);
             System.Drawing.Bitmap jet = (System.Drawing.Bitmap)d.Preview;
             // Row 0 is drawn at the bottom.
             Assert.Equal(JetColor.Value2Jet(0, 0, 6).ToArgb(), jet.GetPixel(0, 3).ToArgb());
@@ -159,7 +168,8 @@ namespace EvnoMex.Tests
             Assert.NotEqual(MzColor.Value2Mz(0, 0, 6), MzColor.Value2Mz(6, 0, 6));
             d.GetPreview(4, 0.5f, 1f, 4, 0f, 1f, 0, 6, 1);
             Assert.Equal(new System.Drawing.Size(4, 4), d.Preview.Size);
-            Assert.Equal(new[] { -1, -1, 2, 4 }, d.PreviewKXc);
+            Assert.Equal(new[] { -1, -1, 1, 3 }, d.PreviewKXc);
+            Assert.Equal(new[] { 3, 1 }, d.PreviewKYc);
             d.nX = 0;
             d.GetPreview(4, 0.5f, 1f, 4, 0f, 1f, 0, 6, 1);
             Assert.Null(d.Preview);

@@ -320,6 +320,7 @@ namespace EvnoMex.Tests
                 Call(form, "checkedListBox_ItemList_SelectedIndexChanged", null, EventArgs.Empty);
                 Assert.True(items.GetItemChecked(0));
                 Assert.Equal("At least one item must be checked", F<ToolStripStatusLabel>(form, "toolStripStatusLabel1").Text);
+                Assert.True(F<Button>(form, "button_Execute").Enabled);
 
                 Timer escape = new Timer() { Interval = 1 };
                 escape.Tick += (s, e) => { escape.Stop(); Call(form, "FormModFlowResToDfs_KeyDown", form, new KeyEventArgs(Keys.Escape)); };

@@ -664,8 +664,9 @@ namespace EvnoMex
             // T is copied only so CreateEmptyFile gets a start time on the next lines; it is
             // replaced with the daily time stamps by DailyAverage below.
             Dfs0D.T = Dfs0.T;
-            Dfs0D.TType = Dfs0.TType;
-            Dfs0D.TUnit = Dfs0.TUnit;
+            // The days are written with their own times, in seconds from the first day.
+            Dfs0D.TType = TimeAxisType.CalendarNonEquidistant;
+            Dfs0D.TUnit = eumUnit.eumUsec;
             Dfs0D.NoDataValue = Dfs0.NoDataValue;
 
             Dfs0D.nI = Dfs0.nI;

@@ -63,7 +63,8 @@ namespace EvnoMex
 
         /// <summary>
         /// Calendar times of the nT steps: the axis start plus each step's time, which equidistant
-        /// axes give from their start offset and step. Leaves the file at its first slot.
+        /// axes give from their start offset and step in the axis unit, and other axes hold in
+        /// seconds from the start, as WriteMatrix writes them. Leaves the file at its first slot.
         /// </summary>
         internal static DateTime[] ReadTimes(IDfsFile file, int nT)
         {
@@ -71,8 +72,8 @@ namespace EvnoMex
             DateTime[] t = new DateTime[nT];
             for (int kt = 0; kt < nT; kt++)
             {
-                double time = axis.IsEquidistant ? axis.StartTimeOffset + kt * axis.TimeStep : file.ReadItemTimeStep(1, kt).Time;
-                t[kt] = axis.StartDateTime.AddSeconds(eumUtil.ConvertToBase(axis.TimeUnit, time));
+                double time = axis.IsEquidistant ? eumUtil.ConvertToBase(axis.TimeUnit, axis.StartTimeOffset + kt * axis.TimeStep) : file.ReadItemTimeStep(1, kt).Time;
+                t[kt] = axis.StartDateTime.AddSeconds(time);
             }
             file.Reset();
             return t;

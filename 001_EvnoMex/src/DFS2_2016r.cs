@@ -372,17 +372,17 @@ namespace EvnoMex {
                     zmin, zmax);
 
             // PreviewKXc[c] holds the pixel column at the centre of grid column c. With nZoomIn =
-            // 4 that is 2, 6, 10, ... Each column is written once per covering pixel and the last
-            // write wins, so every column ends up set.
+            // 4 that is 2, 6, 10, ... Each column is written once per covering pixel, always from
+            // the start of its block, so every column ends up set.
             PreviewKXc = Math1D.Uniform(nX, (int)(-1));
             for (int iC = 0; iC < nX * nZoomIn; iC++) {
-                PreviewKXc[iC / nZoomIn] = (int)Math.Truncate(iC + nZoomIn / 2.0);
+                PreviewKXc[iC / nZoomIn] = (int)Math.Truncate(iC - iC % nZoomIn + nZoomIn / 2.0);
             }
             // Rows are indexed from the top of the image, so the row index is flipped back to grid
-            // order. Ceiling gives the centre pixel row of each block.
+            // order. The centre pixel row of each block is found the same way.
             PreviewKYc = Math1D.Uniform(nY, (int)(-1));
             for (int iR = 0; iR < nY * nZoomIn; iR++)
-                PreviewKYc[(nY - 1) - (iR / nZoomIn)] = (int)Math.Ceiling(iR + nZoomIn / 2.0);
+                PreviewKYc[(nY - 1) - (iR / nZoomIn)] = (int)Math.Truncate(iR - iR % nZoomIn + nZoomIn / 2.0);
 
             Preview = img;
 
@@ -437,11 +437,11 @@ namespace EvnoMex {
             // Offsets are relative to xmin because the bitmap starts at the window edge.
             PreviewKXc = Math1D.Uniform(nX, (int)(-1));
             for (int iC = xmin; iC <= xmax; iC++) {
-                PreviewKXc[iC / nZoomIn] = (int)(Math.Truncate((double)(iC - xmin) + nZoomIn / 2.0));
+                PreviewKXc[iC / nZoomIn] = (int)(Math.Truncate((double)(iC - iC % nZoomIn - xmin) + nZoomIn / 2.0));
             }
             PreviewKYc = Math1D.Uniform(nY, (int)(-1));
             for (int iR = ymin; iR <= ymax; iR++)
-                PreviewKYc[(nY - 1) - (iR / nZoomIn)]=(int)(Math.Ceiling((double)(iR-ymin) + nZoomIn / 2.0));
+                PreviewKYc[(nY - 1) - (iR / nZoomIn)]=(int)(Math.Truncate((double)(iR-iR%nZoomIn-ymin) + nZoomIn / 2.0));
                
             Preview=img;
         }

@@ -564,7 +564,6 @@ namespace EvnoMex
 		{
 			if (!_okChanging)
 			{
-				CheckObjects();
 				if (checkedListBox_ItemList.Items.Count > 0 && checkedListBox_ItemList.CheckedItems.Count == 0)
 				{
 					int k = 0;
@@ -581,6 +580,7 @@ namespace EvnoMex
 					toolStripStatusLabel1.Text = "";
 					toolStripProgressBar1.Value = 0;
 				}
+				CheckObjects();
 			}
 		}
 
