@@ -122,6 +122,7 @@ namespace EvnoMex.Tests
             string dir = ToolsTests.TempDir();
             WriteBinary(Path.Combine(dir, "h.hds"), 1, "HEAD", 2, 3, 4, 2, false);
             WriteBinary(Path.Combine(dir, "c.ucn"), 1, "CONCENTRATION", 1, 2, 2, 3, true);
+            WriteBinary(Path.Combine(dir, "d.ucn"), 2, "CONCENTRATION", 1, 2, 2, 3, true);
             using (FormModFlowResToDfs_2012 form = new FormModFlowResToDfs_2012(new string[0]))
             {
                 Call(form, "button_FileIn_Click", Path.Combine(dir, "h.hds"));
@@ -133,9 +134,12 @@ namespace EvnoMex.Tests
                 Assert.True(F<Button>(form, "button_Execute").Enabled);
                 Assert.Contains("MODFLOW result file read successfully.", File.ReadAllText(Path.Combine(dir, "h.hds.log")));
 
-                Call(form, "button_FileIn_Click", Path.Combine(dir, "c.ucn"));
-                Assert.Equal(new[] { "1", "1", "3", "2", "2", "1" }, new[] { "textBox_Items", "textBox_Species", "textBox_TimeSteps", "textBox_Columns", "textBox_Rows", "textBox_Layers" }.Select(n => F<TextBox>(form, n).Text));
-                Assert.Contains("data are concentrations", File.ReadAllText(Path.Combine(dir, "c.ucn.log")));
+                foreach (string ucn in new[] { "c.ucn", "d.ucn" })
+                {
+                    Call(form, "button_FileIn_Click", Path.Combine(dir, ucn));
+                    Assert.Equal(new[] { "1", "1", "3", "2", "2", "1" }, new[] { "textBox_Items", "textBox_Species", "textBox_TimeSteps", "textBox_Columns", "textBox_Rows", "textBox_Layers" }.Select(n => F<TextBox>(form, n).Text));
+                    Assert.Contains("data are concentrations", File.ReadAllText(Path.Combine(dir, ucn + ".log")));
+                }
             }
         }
 
@@ -198,14 +202,23 @@ namespace EvnoMex.Tests
                     w.Write(3); w.Write(2); w.Write(2);
                     for (int k = 0; k < 12; k++) w.Write(text == "CONSTANT HEAD" ? -k : (float)k);
                 }
+            using (BinaryWriter w = new BinaryWriter(File.Open(Path.Combine(dir, "f.cbc"), FileMode.Append)))
+            {
+                // Compact record with a layer indicator array (code 3): all layers, then all values.
+                w.Write(1); w.Write(1); w.Write("RECHARGE".PadLeft(16).ToCharArray());
+                w.Write(3); w.Write(2); w.Write(-2); w.Write(3); w.Write(1f); w.Write(1f); w.Write(1f);
+                foreach (int lay in new[] { 2, 1, 1, 1, 1, 2 }) w.Write(lay);
+                for (int k = 1; k <= 6; k++) w.Write((float)k);
+            }
             FormModFlowResToDfs_2012 head = new FormModFlowResToDfs_2012(new[] { Path.Combine(dir, "d.hds") });
             Assert.True(head.IsDisposed);
             Assert.Equal(new float[,] { { 111, 112, 113 }, { -999, 102, 103 } }, Read2(Path.Combine(dir, "d_hds.dfs2"), 0, 0).Values);
             new FormModFlowResToDfs_2012(new[] { Path.Combine(dir, "f.cbc") });
             DFS3_2016r c = Read3(Path.Combine(dir, "f_cbc.dfs3"), 1, 0, 0);
-            Assert.Equal(new[] { "FLOW RIGHT FACE", "CONSTANT HEAD" }, c.NameI);
+            Assert.Equal(new[] { "FLOW RIGHT FACE", "CONSTANT HEAD", "RECHARGE" }, c.NameI);
             // Bottom z layer is model layer 2 (cells 6 to 11), rows flipped.
             Assert.Equal(new float[,] { { -9, -10, -11 }, { -6, -7, -8 } }, c.Values);
+            Assert.Equal(new float[,] { { 0, 0, 6 }, { 1, 0, 0 } }, Read3(Path.Combine(dir, "f_cbc.dfs3"), 2, 0, 0).Values);
         }
 
         /// <summary>
@@ -224,7 +237,7 @@ namespace EvnoMex.Tests
 
         static FormModFlowResToDfs_2012 OpenWithModel(string dir, int ncol)
         {
-            WriteBinary(Path.Combine(dir, "h.hds"), 1, "HEAD", 2, 3, ncol, 1, false);
+            WriteBinary(Path.Combine(dir, "h.hds"), 1, "HEAD", 2, 3, ncol, 2, false);
             string nam = WriteModel(dir);
             FormModFlowResToDfs_2012 form = new FormModFlowResToDfs_2012(new string[0]);
             form.Show();
@@ -237,7 +250,8 @@ namespace EvnoMex.Tests
         [Fact]
         public void P6_NameFileShowsTheModelAndProposesACellSize()
         {
-            using (FormModFlowResToDfs_2012 form = OpenWithModel(ToolsTests.TempDir(), 4))
+            string model = ToolsTests.TempDir();
+            using (FormModFlowResToDfs_2012 form = OpenWithModel(model, 4))
             {
                 Assert.Equal(new[] { "2", "3", "4", "2", "10", "30", "10", "20", "2 - meters", "10", "365.25", "4 - days", "-999", "10", "6", "5" },
                     new[] { "NLAY", "NROW", "NCOL", "NPER", "DELRmin", "DELRmax", "DELCmin", "DELCmax", "LENUNI", "PERLENmin", "PERLENmax", "ITMUNI", "HNOFLO", "cellsizeOut", "nXOut", "nYOut" }
@@ -249,6 +263,11 @@ namespace EvnoMex.Tests
                 File.WriteAllText(Path.Combine(dir, "bad.nam"), "BAS6 1 m.ba6\n");
                 string message = Answer(() => Call(form, "button_InputFileIn_Click", null, EventArgs.Empty), F<OpenFileDialog>(form, "openFileDialog_InputFileIn"), Path.Combine(dir, "bad.nam"));
                 Assert.StartsWith("Error encountered while reading MODFLOW Name file", message);
+                Assert.Equal("0", F<TextBox>(form, "textBox_NLAY").Text);
+                // So is one whose DIS package reads but whose BAS6 package is missing.
+                File.WriteAllText(Path.Combine(model, "nobas.nam"), "DIS 3 m.dis\n");
+                message = Answer(() => Call(form, "button_InputFileIn_Click", null, EventArgs.Empty), F<OpenFileDialog>(form, "openFileDialog_InputFileIn"), Path.Combine(model, "nobas.nam"));
+                Assert.StartsWith("Error encountered while", message);
                 Assert.Equal("0", F<TextBox>(form, "textBox_NLAY").Text);
             }
         }
@@ -272,6 +291,12 @@ namespace EvnoMex.Tests
                 DFS2_2016r bl = Read2(Path.Combine(dir, "h_hds.dfs2"), 0, 0);
                 Assert.Equal(121 + 2 / 3.0, bl.Values[0, 1], 4);
                 Assert.Equal(Nd, bl.Values[4, 0]);
+                // A grid coarser than the model's, over both steps: each value is one more at step 2.
+                F<TextBox>(form, "textBox_cellsizeOut").Text = "30";
+                foreach (string f in new[] { "h_hds.dfs2", "h_hds.dfs3", "m_nam.dfs3" })
+                    File.Delete(Path.Combine(dir, f));
+                Call(form, "button_Execute_Click", null, EventArgs.Empty);
+                Assert.Equal(Read2(Path.Combine(dir, "h_hds.dfs2"), 1, 0).Values[0, 1] + 1, Read2(Path.Combine(dir, "h_hds.dfs2"), 1, 1).Values[0, 1], 3);
             }
             using (FormModFlowResToDfs_2012 form = OpenWithModel(ToolsTests.TempDir(), 5))
             {

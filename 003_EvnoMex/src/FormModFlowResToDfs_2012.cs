@@ -712,7 +712,10 @@ namespace EvnoMex
 				_logfile.WriteLine(S);
 				Application.DoEvents();
 				// Reset to no-data before every step, so cells the step leaves unwritten do not
-				// keep values from the previous step.
+				// keep values from the previous step. A resampled step left H on the output grid,
+				// so it gets the model grid back first.
+				if (radioButton_Resampling.Checked)
+					H = new float[nText, nTran, nLay, nRow, nCol];
 				for (int i = 0; i < nText; i++)
 					for (int j = 0; j < nTran; j++)
 						for (int l = 0; l < nLay; l++)
@@ -1146,6 +1149,8 @@ namespace EvnoMex
 			{
 				string S2 = "Error encountered while " + S;
 				MessageBox.Show(S2);
+				// DIS data without its BAS data is no usable model, so the caller sees the failure.
+				_DisFileData1 = null;
 				OK = false;
 			}
 			return OK;

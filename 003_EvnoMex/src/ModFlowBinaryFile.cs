@@ -159,7 +159,7 @@ namespace EvnoMex
 
                 try
                 {
-                    BinaryFile = new System.IO.BinaryReader(new System.IO.FileStream(System.IO.Path.Combine(FilePath, FileName), System.IO.FileMode.Open));
+                    BinaryFile = new System.IO.BinaryReader(new System.IO.FileStream(System.IO.Path.Combine(FilePath, FileName), System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite));
                     BinaryFileLength = BinaryFile.BaseStream.Length;
                     nTimeSteps = 0;//number of kstp/kper combinations
 
@@ -270,7 +270,7 @@ namespace EvnoMex
             {
                 if (kHeaders0 == 0)
                 {
-                    BinaryFile = new System.IO.BinaryReader(new System.IO.FileStream(System.IO.Path.Combine(FilePath, FileName), System.IO.FileMode.Open));
+                    BinaryFile = new System.IO.BinaryReader(new System.IO.FileStream(System.IO.Path.Combine(FilePath, FileName), System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite));
                 }
 
                 // The loop stops at the first header whose kstp/kper, stored by ReadHeader,
@@ -374,7 +374,7 @@ namespace EvnoMex
                         nHeaders = 0;
                         try
                         {
-                            BudgetFile = new System.IO.BinaryReader(System.IO.File.Open(budgetFilename, System.IO.FileMode.Open));
+                            BudgetFile = new System.IO.BinaryReader(System.IO.File.Open(budgetFilename, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite));
                             while (BudgetFile.BaseStream.Position < BudgetFile.BaseStream.Length)
                             {
                                 nHeaders++;
@@ -495,7 +495,8 @@ namespace EvnoMex
 
 
         /// <summary>
-        /// Tries single and then double precision on a head, drawdown or concentration file. A
+        /// Tries single and then double precision on a head, drawdown or concentration file, and
+        /// last double precision with the transport header of a concentration file. A
         /// precision is accepted once two records parse in a row, or once one record parses and
         /// ends exactly at the end of the file. It returns 0 when neither precision fits.
         /// </summary>
@@ -512,7 +513,9 @@ namespace EvnoMex
             System.IO.BinaryReader BinaryFile = null;
             if (System.IO.File.Exists(filename))
             {
-                for (int i = 1; i <= 2; i++)//single or double precision
+                // Pass 3 is double precision with the transport header: ntrans, kstp, kper and one
+                // time value, 4 bytes less than a head record's kstp, kper and two time values.
+                for (int i = 1; i <= 3; i++)//single, double, double transport precision
                 {
                     if (Set == 0)
                     {
@@ -522,8 +525,8 @@ namespace EvnoMex
                             // nHeadersRead counts only fully parsed records in this attempt.
                             // nHeaders also counts the record that threw, so after a success it
                             // may be one higher than the number of complete records.
-                            int memSize = i * 4; int nHeadersRead = 0;
-                            BinaryFile = new System.IO.BinaryReader(System.IO.File.Open(filename, System.IO.FileMode.Open));
+                            int memSize = System.Math.Min(i, 2) * 4; int nHeadersRead = 0;
+                            BinaryFile = new System.IO.BinaryReader(System.IO.File.Open(filename, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite));
                             while (BinaryFile.BaseStream.Position < BinaryFile.BaseStream.Length)
                             {
                                 nHeaders++;
@@ -542,6 +545,10 @@ namespace EvnoMex
                                         break;
                                     case 2:
                                         pertim3 = BinaryFile.ReadDouble(); if (pertim3 < 0) throw new System.Exception();
+                                        totim3 = BinaryFile.ReadDouble(); if (totim3 < 0) throw new System.Exception();
+                                        break;
+                                    case 3:
+                                        if (!validDimension(BinaryFile.ReadInt32())) throw new System.Exception();
                                         totim3 = BinaryFile.ReadDouble(); if (totim3 < 0) throw new System.Exception();
                                         break;
                                 }
@@ -564,7 +571,7 @@ namespace EvnoMex
                                 // the failure.
                                 if (nHeadersRead > 1 || BinaryFile.BaseStream.Position == BinaryFile.BaseStream.Length)
                                 {
-                                    Set = i;
+                                    Set = System.Math.Min(i, 2);
                                 }
 
                             }
@@ -816,12 +823,17 @@ namespace EvnoMex
                     int iCell, il;
                     if (okReadM3D)
                     {
+                        // The whole layer array comes first, then the whole value array.
+                        int[,] layers = new int[nrow, ncol];
+                        for (int i = 0; i < nrow; i++)
+                            for (int j = 0; j < ncol; j++)
+                                layers[i, j] = br.ReadInt32();
                         if (precision == 1)
                         {
                             for (int i = 0; i < nrow; i++)
                                 for (int j = 0; j < ncol; j++)
                                 {
-                                    iCell = br.ReadInt32();//not applicable for arrays
+                                    iCell = layers[i, j];
                                     // The layer number read from the file is clamped into the
                                     // grid, so out-of-range layers land in the top or bottom layer
                                     // instead of throwing.
@@ -842,7 +854,7 @@ namespace EvnoMex
                             for (int i = 0; i < nrow; i++)
                                 for (int j = 0; j < ncol; j++)
                                 {
-                                    iCell = br.ReadInt32() - 1;//not applicable for arrays
+                                    iCell = layers[i, j] - 1;
                                     il = iCell;
                                     if (il < 0)
                                     {
