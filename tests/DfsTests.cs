@@ -11,11 +11,11 @@ namespace EvnoMex.Tests
         const float Nd = -1e-35f;
         static readonly DateTime T0 = new DateTime(2020, 1, 1);
 
-        static DFS0_2016r NewDfs0(string dir, TimeAxisType type, DateTime[] t, float[,] v, eumUnit unit)
+        static DFS0_2016r NewDfs0(string dir, TimeAxisType type, DateTime[] t, float[,] v, eumUnit unit, bool okDouble = false)
         {
             // Non-equidistant axes in minutes: their times are still written in seconds.
             eumUnit tUnit = type == TimeAxisType.CalendarNonEquidistant ? eumUnit.eumUminute : eumUnit.eumUsec;
-            DFS0_2016r d = new DFS0_2016r() { FilePath = dir, FileName = "ts.dfs0", TType = type, TUnit = tUnit, T0 = 0, dT = 3600, T = t, nT = t.Length };
+            DFS0_2016r d = new DFS0_2016r() { FilePath = dir, FileName = "ts.dfs0", TType = type, TUnit = tUnit, T0 = 0, dT = 3600, T = t, nT = t.Length, OkDouble = okDouble };
             d.nI = v.GetLength(0);
             d.NameI = new string[d.nI];
             d.QuantityI = new eumQuantity[d.nI];
@@ -98,18 +98,24 @@ namespace EvnoMex.Tests
             w.WriteMatrix(true, 0, 0);
             w.Close();
             Assert.True(DFS0_2016r.CreateDailyAve(dir, "ts.dfs0", "daily.dfs0", true, 0, 0));
+            // The source file is closed again.
+            using (File.Open(Path.Combine(dir, "ts.dfs0"), FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
             DFS0_2016r d = new DFS0_2016r(dir, "daily.dfs0", false);
             d.ReadMatrix();
             Assert.Equal(new[] { T0, T0.AddDays(1) }, d.T);
             Assert.Equal(new float[,] { { 2, 15 } }, d.Values);
             Assert.False(DFS0_2016r.CreateDailyAve(dir, "missing.dfs0", "x.dfs0", true, 0, 0));
-            // An hourly equidistant file over midnight gives days a day apart.
+            // An hourly equidistant file of doubles over midnight gives days a day apart, in doubles.
             string dirH = ToolsTests.TempDir();
-            DFS0_2016r h = NewDfs0(dirH, TimeAxisType.CalendarEquidistant, new[] { T0.AddHours(-2), T0.AddHours(-1), T0, T0.AddHours(1) }, new float[,] { { 1, 3, 10, 20 } }, eumUnit.eumUmeter);
+            DFS0_2016r h = NewDfs0(dirH, TimeAxisType.CalendarEquidistant, new[] { T0.AddHours(-2), T0.AddHours(-1), T0, T0.AddHours(1) }, new float[,] { { 1, 3, 10, 20 } }, eumUnit.eumUmeter, true);
             h.WriteMatrix(true, 0, 0);
             h.Close();
             Assert.True(DFS0_2016r.CreateDailyAve(dirH, "ts.dfs0", "daily.dfs0", true, 0, 0));
-            Assert.Equal(new[] { T0.AddDays(-1), T0 }, new DFS0_2016r(dirH, "daily.dfs0", false).T);
+            DFS0_2016r dh = new DFS0_2016r(dirH, "daily.dfs0", false);
+            Assert.Equal(new[] { T0.AddDays(-1), T0 }, dh.T);
+            dh.ReadMatrix();
+            Assert.True(dh.OkDouble);
+            dh.Close();
 
             DFS0_2016r s = new DFS0_2016r(dir, "ts.dfs0", false);
             s.ReadMatrix();
@@ -286,6 +292,9 @@ namespace EvnoMex.Tests
             Assert.False(DFS3_2016r.Compare("g.dfs3", a, c));
             Assert.True(DFS0_2016r.Compare("ts.dfs0", a, b));
             Assert.False(DFS0_2016r.Compare("ts.dfs0", a, c));
+            // Both files are closed again.
+            foreach (string dir in new[] { a, c })
+                using (File.Open(Path.Combine(dir, "ts.dfs0"), FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
         }
 
         [Fact]
@@ -296,6 +305,8 @@ namespace EvnoMex.Tests
             try
             {
                 Environment.SetEnvironmentVariable("MIKE_INSTALL_ROOT", root);
+                // A version without a release year counts as none.
+                Directory.CreateDirectory(Path.Combine(root, "11", "MIKE Zero"));
                 DHI_Version none = new DHI_Version();
                 Assert.Equal(-1, none.getVersionNumber());
                 Assert.Equal("Cannot find MIKE Zero 2021 installation.", none.getInstallError(19));

@@ -555,7 +555,7 @@ namespace EvnoMex
             for (int ki = 0; ki < nI; ki++)
             {
                 DfsDynamicItemBuilder Dbuilder = Builder.CreateDynamicItemBuilder();
-                Dbuilder.Set(NameI[ki], QuantityI[ki], DfsSimpleType.Float);
+                Dbuilder.Set(NameI[ki], QuantityI[ki], OkDouble ? DfsSimpleType.Double : DfsSimpleType.Float);
                 Dbuilder.SetValueType(DataValueTypeI[ki]);
                 Dbuilder.SetAxis(factory.CreateAxisEqD0());
                 // Reference coordinates are fixed placeholders for the single-point item.
@@ -582,7 +582,7 @@ namespace EvnoMex
 
         public void WriteValue()
         {
-            Array WriteArray = new float[1];
+            Array WriteArray = OkDouble ? (Array)new double[1] : new float[1];
             WriteArray.SetValue(Value, 0);
             ((IDfsFileIO)Dfs0File).WriteItemTimeStepNext(kT*dT, WriteArray);
         }
@@ -654,6 +654,7 @@ namespace EvnoMex
             DFS0_2016r Dfs0 = new DFS0_2016r(sP, sF, false);
             if (!Dfs0.OkHeader) return false;
             Dfs0.ReadMatrix();
+            Dfs0.Close();
             if (!Dfs0.OkValues) return false;
 
             DFS0_2016r Dfs0D = new DFS0_2016r();
@@ -717,9 +718,10 @@ namespace EvnoMex
 
                     while (kT < nT - 1 && T[kT + 1] < T0[k]) kT++;
 
-                    // For the last stamp the cursor can sit at kT = nT-1 only if nT == 1;
-                    // otherwise kT + 1 stays in range because T0[k] <= T[nT-1].
-                    if (Values[ki, kT] == NoDataValue || Values[ki, kT + 1] == NoDataValue)
+                    // For the last stamp the cursor can sit at kT = nT-1 only if nT == 1, and then
+                    // the stamp is T[0] itself; otherwise kT + 1 stays in range because
+                    // T0[k] <= T[nT-1].
+                    if (Values[ki, kT] == NoDataValue || (kT + 1 < nT && Values[ki, kT + 1] == NoDataValue))
                     {
                         V[ki, k] = NoDataValue;
                         continue;
@@ -820,7 +822,10 @@ namespace EvnoMex
             comp2.FilePath = path2;
             comp2.ReadHeader(false);
 
-            return comp1.Compare(comp2);
+            bool ok = comp1.Compare(comp2);
+            comp1.Close();
+            comp2.Close();
+            return ok;
         }
 
 

@@ -1016,7 +1016,10 @@ namespace EvnoMex {
             B.FileName = fn;
             B.FilePath = path2;
             B.ReadHeader(false, false);
-            return A.Compare(B);
+            bool ok = A.Compare(B);
+            A.Close();
+            B.Close();
+            return ok;
 
         }
 

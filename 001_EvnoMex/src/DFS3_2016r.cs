@@ -621,7 +621,10 @@ namespace EvnoMex
             Dfs2.FilePath = path2;
             Dfs2.ReadHeader(false, false);
 
-            return Dfs1.Compare(Dfs2);
+            bool ok = Dfs1.Compare(Dfs2);
+            Dfs1.Close();
+            Dfs2.Close();
+            return ok;
         }
     }
 }

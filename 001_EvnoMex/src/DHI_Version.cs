@@ -47,18 +47,19 @@ namespace EvnoMex
 
         public string getInstallError()
         {
-            return "Cannot find MIKE Zero " + Version2Year(_userVersion) + " installation.";
+            // _userVersion already holds the release year, or -1 when none was found.
+            return "Cannot find MIKE Zero " + (_userVersion > 0 ? _userVersion.ToString() : "") + " installation.";
         }
 
         /// <summary>
         /// Tries version numbers from newest to oldest and stops at the first that sets up. The
         /// result is the release year as an int, not the version number. Returns -1 when none is
-        /// found.
+        /// found; versions below 12 have no release year and are not tried.
         /// </summary>
         private int detectMZVersion()
         {
 
-            for (int trial = 20; trial >= 0; trial--)
+            for (int trial = 20; trial >= 12; trial--)
             {
                 if (MikeImport.Setup(trial, new string[] { "MIKE Zero" }))
                     return Convert.ToInt32(Version2Year(trial));
