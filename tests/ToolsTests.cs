@@ -136,21 +136,22 @@ namespace EvnoMex.Tests
             Environment.SetEnvironmentVariable("EVNOMEX_USAGE_API", "http://127.0.0.1:5080/api/");
             try
             {
-                string dir = TempDir(), mac = Guid.NewGuid().ToString("N").Substring(0, 12), tool = "Tool" + Guid.NewGuid().ToString("N").Substring(0, 8);
+                string dir = TempDir(), mac = Guid.NewGuid().ToString("N").Substring(0, 12), tool = "Tool" + Guid.NewGuid().ToString("N").Substring(0, 8), other = tool + "b";
                 int today = (int)DateTime.Now.Subtract(new DateTime(2015, 1, 1)).TotalDays;
-                // A row kept while the service was down is replayed, then the file goes.
-                File.WriteAllText(Path.Combine(dir, "usagetmp"), mac + "," + tool + "," + (today - 3) + ",4\n");
+                // A row of another tool kept while the service was down is replayed, then the file goes.
+                File.WriteAllText(Path.Combine(dir, "usagetmp"), mac + "," + other + "," + (today - 3) + ",4\n");
                 UsageTracking ut = new UsageTracking(mac, tool, dir);
                 Assert.False(File.Exists(Path.Combine(dir, "usagetmp")));
                 ut.nExecutions = 2;
                 Assert.True(ut.Record());
                 Assert.False(File.Exists(Path.Combine(dir, "usagetmp")));
-                Assert.True(ut.UpdateToolDateTime(new DateTime(2026, 5, 1), tool));
+                Assert.True(ut.UpdateToolDateTime(new DateTime(2026, 5, 1), other));
+                Assert.Equal(new DateTime(2026, 5, 1), Field<DateTime>(new UsageTracking(mac, other, dir), "version"));
 
                 string[] names; int[] sessions, exec, pcs; int total;
                 Assert.True(ut.GetUsageStats(0, today - 3, today, out names, out sessions, out exec, out pcs, out total));
-                int k = Array.IndexOf(names, tool);
-                Assert.Equal(new[] { 2, 6, 1, 1 }, new[] { sessions[k], exec[k], pcs[k], total });
+                int k = Array.IndexOf(names, tool), o = Array.IndexOf(names, other);
+                Assert.Equal(new[] { 1, 2, 1, 1, 1, 4 }, new[] { sessions[k], exec[k], pcs[k], total, sessions[o], exec[o] });
                 Assert.True(ut.GetUsageStats(0, today, today, out names, out sessions, out exec, out pcs, out total));
                 Assert.Equal(new[] { 1, 2 }, new[] { sessions[k], exec[k] });
                 Assert.True(ut.GetUsageStats(1, today - 3, today, out names, out sessions, out exec, out pcs, out total));
@@ -168,10 +169,11 @@ namespace EvnoMex.Tests
             a.WriteLine("File path: " + d1);
             a.WriteLine("Value: 12.31");
             a.WriteLine("x,1.234567e-3,b");
+            a.WriteLine("Step 2. Remaining 3 minutes...");
             a.Close(false);
-            // Compare leaves both files open when it returns early, so each case has its folder.
-            foreach (var c in new[] { Tuple.Create("Value: 12.89\nx,1.234571e-3,b", true), Tuple.Create("Value: 13.0\nx,1.234571e-3,b", false),
-                Tuple.Create("Value: 12.31\nx,1.3e-3,b", false), Tuple.Create("", false) })
+            // A progress line without its countdown, and a line with fewer fields, differ.
+            foreach (var c in new[] { Tuple.Create("Value: 12.89\nx,1.234571e-3,b\nStep 2. Remaining 1 minutes...", true), Tuple.Create("Value: 13.0\nx,1.234571e-3,b", false),
+                Tuple.Create("Value: 12.31\nx,1.3e-3,b", false), Tuple.Create("", false), Tuple.Create("Value: 12.31\nx,1.234567e-3,b\nStep 2...", false), Tuple.Create("Value", false) })
             {
                 string d2 = TempDir();
                 File.WriteAllText(Path.Combine(d2, "run.log"), "header\nFile path: elsewhere\n" + c.Item1);

@@ -102,12 +102,17 @@ namespace EvnoMex
                     // puts several numbers into the text being compared.
                     labelLatestBuild.Text = labelLatestBuild.Text + " " + resultString;
                 }
+                reader.Close();
 
             }
             catch (Exception)
             {
                 labelLatestBuild.Text += " Connection Error";
 
+            }
+            finally
+            {
+                mySqlConnection.Close();
             }
 
             //Get user build version

@@ -103,9 +103,9 @@ namespace EvnoMex
             //
             // Tolerance does only apply for the last decimal point
             //
-            StreamReader rd = new StreamReader(sFileName);
-            StreamReader rdc = new StreamReader(fnc);
             string i;
+            using (StreamReader rd = new StreamReader(sFileName))
+            using (StreamReader rdc = new StreamReader(fnc))
             while ((i = rd.ReadLine()) != null)
             {
                 string j = rdc.ReadLine();
@@ -144,7 +144,7 @@ namespace EvnoMex
                 {
                     // A progress line matches when the text before "Remaining " is equal. The
                     // countdown after it is ignored.
-                    if (i.Substring(0, i.IndexOf("Remaining ")).Equals(j.Substring(0, j.IndexOf("Remaining "))))
+                    if (j.Contains("Remaining ") && i.Substring(0, i.IndexOf("Remaining ")).Equals(j.Substring(0, j.IndexOf("Remaining "))))
                     {
                     }
                     else
@@ -163,6 +163,10 @@ namespace EvnoMex
                     if (!i.Contains("Warning: Deleting file") && j.Contains("Warning: Deleting file")) j = rdc.ReadLine();
                     else
                         if (i.Contains("Warning: Deleting file") && !j.Contains("Warning: Deleting file")) i = rd.ReadLine();
+                    // A skipped warning may have been the last line: an end of this log leaves
+                    // only extra lines in comp, an end of comp leaves lines of this log unmatched.
+                    if (i == null) break;
+                    if (j == null) return false;
                     if (!i.Equals(j))
                     {
                         string[] r1 = i.Split(',');
@@ -173,6 +177,7 @@ namespace EvnoMex
                         {
                             r1 = i.Split(':');
                             r2 = j.Split(':');
+                            if (r1.Length != r2.Length) return false;
                         }
                         for (int k = 0; k < r1.Length; k++)
                         {
@@ -201,9 +206,6 @@ namespace EvnoMex
                     }
                 }
             }
-            // The early returns above skip these Close calls.
-            rd.Close();
-            rdc.Close();
             return true;
         }
 

@@ -375,9 +375,10 @@ namespace EvnoMex
             name = name.Replace(';', '_');
             name = name.Replace('=', '_');
 
-            // The extension is taken from the raw input and appended uncleaned.
+            // The extension is taken from the raw input and appended uncleaned, unless the name
+            // fell back to the whole input, which already ends with it.
             string ext = Path.GetExtension(fn);
-            return name + (isFolder ? "" : ext);
+            return name + (isFolder || Path.GetFileNameWithoutExtension(fn).Equals("") ? "" : ext);
         }
         /// <summary>
         /// Cleans a complete file path by inserting char '_'

@@ -42,6 +42,9 @@ namespace EvnoMex
 
 			// Transfer local csv file to server
 			CopyCsvToServer();
+			// The replay went through the same fields, so this instance's own are set back.
+			macAddress = macAddress0;
+			toolName = toolName0;
 			GetAddMacAddressID();
 			GetAddToolID();
 
@@ -267,7 +270,7 @@ namespace EvnoMex
 			{
 				using (var client = new HttpClient())
 				{
-					Tools tuu = new Tools() { name = toolName, date = newDate };
+					Tools tuu = new Tools() { name = ToolName, date = newDate };
 					client.BaseAddress = new Uri(UriBase);
 					var response = client.PutAsJsonAsync("tools", tuu);
 					response.Wait();
@@ -724,7 +727,8 @@ namespace EvnoMex
 			if (Res >= DBIndexArray.Length) Res = -1;
 			else 
 				while (Res >= 0 && DBIndexArray[Res] > DBIndex) Res--;
-			if (Res < 0) Res = -1;
+			// An id missing from the table, between two others, is not taken for its neighbour.
+			if (Res < 0 || DBIndexArray[Res] != DBIndex) Res = -1;
 			return Res;
 		}
 		/// <summary>
@@ -755,8 +759,13 @@ namespace EvnoMex
 
 		public bool UpdateBuildNumber()
 		{
-			string[] sFileNames = Directory.GetFiles(@"L:\VS2019\GartenixToolBox\Setup_GartenixToolBox", "*.swidtag");
-			string[] swidtag = File.ReadAllLines(sFileNames[0]);
+			string[] swidtag;
+			try
+			{
+				string[] sFileNames = Directory.GetFiles(@"L:\VS2019\GartenixToolBox\Setup_GartenixToolBox", "*.swidtag");
+				swidtag = File.ReadAllLines(sFileNames[0]);
+			}
+			catch (Exception e) { errorMessage = "Error: " + e.Message; return false; }
 			int i = 0;
 			string buildNumber = "";
 			while (i < swidtag.Length)
