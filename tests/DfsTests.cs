@@ -56,7 +56,7 @@ namespace EvnoMex.Tests
         }
 
         [Fact]
-        public void D1_Dfs0WritesEveryTimeAxisAndReadsItBack()
+        public void Dfs0WritesEveryTimeAxisAndReadsItBack()
         {
             DateTime[] t = { T0, T0.AddHours(1), T0.AddHours(3) };
             foreach (TimeAxisType type in new[] { TimeAxisType.CalendarEquidistant, TimeAxisType.CalendarNonEquidistant, TimeAxisType.TimeEquidistant, TimeAxisType.TimeNonEquidistant })
@@ -90,7 +90,7 @@ namespace EvnoMex.Tests
         }
 
         [Fact]
-        public void D2_Dfs0DailyAveragesAndResampling()
+        public void Dfs0DailyAveragesAndResampling()
         {
             string dir = ToolsTests.TempDir();
             DateTime[] t = { T0, T0.AddHours(12), T0.AddDays(1), T0.AddDays(1).AddHours(6), T0.AddDays(1).AddHours(12) };
@@ -124,7 +124,7 @@ namespace EvnoMex.Tests
         }
 
         [Fact]
-        public void D3_Dfs2CreatesWritesAndReadsDynamicAndStaticItems()
+        public void Dfs2CreatesWritesAndReadsDynamicAndStaticItems()
         {
             string dir = ToolsTests.TempDir();
             DFS2_2016r w = NewDfs2(dir, "grid.dfs2", 3, 2, 2, 2, 1);
@@ -158,7 +158,7 @@ namespace EvnoMex.Tests
         }
 
         [Fact]
-        public void D4_Dfs2PreviewsWholeGridOrWindow()
+        public void Dfs2PreviewsWholeGridOrWindow()
         {
             DFS2_2016r d = new DFS2_2016r() { nX = 4, nY = 2, NoDataValue = Nd, Values = new float[,] { { 0, 1, 2, 3 }, { 4, 5, 6, Nd } } };
             d.GetPreview(8, 4, 0, 6, 0);
@@ -182,7 +182,7 @@ namespace EvnoMex.Tests
         }
 
         [Fact]
-        public void D5_Dfs2RegridsWithinAndAcrossProjections()
+        public void Dfs2RegridsWithinAndAcrossProjections()
         {
             DFS2_2016r orig = new DFS2_2016r() { nX = 3, nY = 2, dX = 10, dY = 10, NoDataValue = Nd, Values = new float[,] { { 0, 10, 20 }, { 100, 110, Nd } } };
             DFS2_2016r fine = new DFS2_2016r() { nX = 6, nY = 4, dX = 5, dY = 5, NoDataValue = Nd };
@@ -220,7 +220,7 @@ namespace EvnoMex.Tests
         }
 
         [Fact]
-        public void D6_Dfs2GridOperations()
+        public void Dfs2GridOperations()
         {
             DFS2_2016r d = new DFS2_2016r() { nX = 3, nY = 2, NoDataValue = Nd, OkValues = true, Values = new float[,] { { 1, Nd, 3 }, { Nd, Nd, 2 } } };
             Assert.False(d.IsFloat());
@@ -244,7 +244,7 @@ namespace EvnoMex.Tests
         }
 
         [Fact]
-        public void D7_Dfs3WritesCubesAndReadsLayers()
+        public void Dfs3WritesCubesAndReadsLayers()
         {
             string dir = ToolsTests.TempDir();
             DFS3_2016r w = new DFS3_2016r() { FilePath = dir, FileName = "cube.dfs3", nX = 2, nY = 2, nZ = 2, dX = 1, dY = 1, dZ = 1, nT = 1, T = new[] { T0 }, NoDataValue = Nd, nI = 1, NameI = new[] { "h" }, QuantityI = new[] { new eumQuantity(eumItem.eumIHeadElevation, eumUnit.eumUmeter) } };
@@ -268,7 +268,7 @@ namespace EvnoMex.Tests
         }
 
         [Fact]
-        public void D8_CompareSameNamedFilesInTwoFolders()
+        public void CompareSameNamedFilesInTwoFolders()
         {
             string a = ToolsTests.TempDir(), b = ToolsTests.TempDir(), c = ToolsTests.TempDir();
             foreach (string dir in new[] { a, b, c })
@@ -298,7 +298,7 @@ namespace EvnoMex.Tests
         }
 
         [Fact]
-        public void D9_DhiVersionFindsTheNewestInstalledRelease()
+        public void DhiVersionFindsTheNewestInstalledRelease()
         {
             string root = ToolsTests.TempDir();
             string saved = Environment.GetEnvironmentVariable("MIKE_INSTALL_ROOT");

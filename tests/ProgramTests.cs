@@ -96,7 +96,7 @@ namespace EvnoMex.Tests
         }
 
         [Fact]
-        public void P1_StartOpensTheMainWindowInTrialMode()
+        public void StartOpensTheMainWindowInTrialMode()
         {
             using (FormModFlowResToDfs_2012 form = new FormModFlowResToDfs_2012(new string[0]))
             {
@@ -117,7 +117,7 @@ namespace EvnoMex.Tests
         }
 
         [Fact]
-        public void P2_OpeningResultFilesFillsItemsTimeStepsDimensionsAndLog()
+        public void OpeningResultFilesFillsItemsTimeStepsDimensionsAndLog()
         {
             string dir = ToolsTests.TempDir();
             WriteBinary(Path.Combine(dir, "h.hds"), 1, "HEAD", 2, 3, 4, 2, false);
@@ -144,7 +144,7 @@ namespace EvnoMex.Tests
         }
 
         [Fact]
-        public void P3_FormattedResultsOpenAndConvertWhenTheBinaryReaderRefusesThem()
+        public void FormattedResultsOpenAndConvertWhenTheBinaryReaderRefusesThem()
         {
             string dir = ToolsTests.TempDir();
             using (StreamWriter w = new StreamWriter(Path.Combine(dir, "m.fhd")))
@@ -169,7 +169,7 @@ namespace EvnoMex.Tests
         }
 
         [Fact]
-        public void P4_ConvertOnASquareGridFlipsRowsAndLayersAndKeepsTheTrialBlock()
+        public void ConvertOnASquareGridFlipsRowsAndLayersAndKeepsTheTrialBlock()
         {
             string dir = ToolsTests.TempDir();
             WriteBinary(Path.Combine(dir, "h.hds"), 1, "HEAD", 2, 3, 52, 2, false);
@@ -191,7 +191,7 @@ namespace EvnoMex.Tests
         }
 
         [Fact]
-        public void P5_QuietModeConvertsHeadsAndBudgetsAndExits()
+        public void QuietModeConvertsHeadsAndBudgetsAndExits()
         {
             string dir = ToolsTests.TempDir();
             WriteBinary(Path.Combine(dir, "d.hds"), 2, "HEAD", 2, 2, 3, 1, false);
@@ -248,7 +248,7 @@ namespace EvnoMex.Tests
         }
 
         [Fact]
-        public void P6_NameFileShowsTheModelAndProposesACellSize()
+        public void NameFileShowsTheModelAndProposesACellSize()
         {
             string model = ToolsTests.TempDir();
             using (FormModFlowResToDfs_2012 form = OpenWithModel(model, 4))
@@ -273,7 +273,7 @@ namespace EvnoMex.Tests
         }
 
         [Fact]
-        public void P7_ResamplingUsesTheRealGridMasksNoFlowAndRefusesAMismatch()
+        public void ResamplingUsesTheRealGridMasksNoFlowAndRefusesAMismatch()
         {
             string dir = ToolsTests.TempDir();
             using (FormModFlowResToDfs_2012 form = OpenWithModel(dir, 4))
@@ -308,7 +308,7 @@ namespace EvnoMex.Tests
         }
 
         [Fact]
-        public void P8_TheDisGeometryGoesToADfs3WithTopBottomAndThickness()
+        public void TheDisGeometryGoesToADfs3WithTopBottomAndThickness()
         {
             string dir = ToolsTests.TempDir();
             using (FormModFlowResToDfs_2012 form = OpenWithModel(dir, 4))
@@ -326,7 +326,7 @@ namespace EvnoMex.Tests
         }
 
         [Fact]
-        public void P9_EscapeAbortsRecentFoldersAndOneItemStaysChecked()
+        public void EscapeAbortsRecentFoldersAndOneItemStaysChecked()
         {
             string dir1 = ToolsTests.TempDir(), dir2 = ToolsTests.TempDir();
             WriteBinary(Path.Combine(dir1, "a.hds"), 1, "HEAD", 1, 2, 2, 1, false);

@@ -44,7 +44,7 @@ namespace EvnoMex.Tests
         }
 
         [Fact]
-        public void T1_AboutDialogShowsTrialStateAndComparesBuilds()
+        public void AboutDialogShowsTrialStateAndComparesBuilds()
         {
             // The build database stand-in (stubs/services) holds the latest build.
             string saved = Environment.GetEnvironmentVariable("EVNOMEX_BUILD_DB_HOST");
@@ -84,7 +84,7 @@ namespace EvnoMex.Tests
         }
 
         [Fact]
-        public void T2_RegistrationRefusesCodesWithoutTheVendorsSignature()
+        public void RegistrationRefusesCodesWithoutTheVendorsSignature()
         {
             Registration reg = new Registration("ModFlowResToDfs");
             Assert.True(Directory.Exists(Registration.GetGartenixToolboxPath()));
@@ -103,7 +103,7 @@ namespace EvnoMex.Tests
         }
 
         [Fact]
-        public void T3_UsageFallsBackToTheLocalCsvWhileTheServiceIsDown()
+        public void UsageFallsBackToTheLocalCsvWhileTheServiceIsDown()
         {
             string dir = TempDir();
             string csv = Path.Combine(dir, "usagetmp");
@@ -129,7 +129,7 @@ namespace EvnoMex.Tests
         }
 
         [Fact]
-        public void T3_UsageIdsExecutionsReplayAndStatsOnTheService()
+        public void UsageIdsExecutionsReplayAndStatsOnTheService()
         {
             // The usage web service stand-in (stubs/services) listens here.
             string saved = Environment.GetEnvironmentVariable("EVNOMEX_USAGE_API");
@@ -161,7 +161,7 @@ namespace EvnoMex.Tests
         }
 
         [Fact]
-        public void T4_LogWritesAndComparesWithItsTolerances()
+        public void LogWritesAndComparesWithItsTolerances()
         {
             string d1 = TempDir();
             Log a = new Log();
@@ -183,7 +183,7 @@ namespace EvnoMex.Tests
         }
 
         [Fact]
-        public void T5_Math0DRules()
+        public void Math0DRules()
         {
             Assert.True(Math0D.IsEqualTol(1.0, 1.04, 0.05));
             Assert.False(Math0D.IsEqualTol(1f, 1.2f, 0.1f));
@@ -214,7 +214,7 @@ namespace EvnoMex.Tests
         }
 
         [Fact]
-        public void T6_ColourMapsDrawTheGridAndAWindow()
+        public void ColourMapsDrawTheGridAndAWindow()
         {
             float nd = -1e-35f;
             float[,] m = { { 0f, 5f, 10f }, { nd, 10f, 0f } };
@@ -232,7 +232,7 @@ namespace EvnoMex.Tests
         }
 
         [Fact]
-        public void T7_GeometryLinesPlanesSegmentsAndTriangles()
+        public void GeometryLinesPlanesSegmentsAndTriangles()
         {
             PointL p0 = new PointL() { X = 0, Y = 0 }, p1 = new PointL() { X = 2, Y = 4 };
             LineL l = new LineL(p0, p1, 1e-9);
