@@ -317,7 +317,7 @@ namespace EvnoMex
         /// </summary>
         public void ReadValue()
         {
-            IDfsItemData itemData = ((IDfsFileIO)Dfs0File).ReadItemTimeStep(kI + 1, kT);
+            IDfsItemData itemData = Dfs0File.ReadItemTimeStep(kI + 1, kT);
 
             Value = Convert.ToSingle(itemData.Data.GetValue(0));// float 32
             // NaN counts as missing so that later equality tests against NoDataValue catch it.
@@ -346,7 +346,7 @@ namespace EvnoMex
                 {
                     if (okContinue)
                     {
-                        IDfsItemData itemData = ((IDfsFileIO)Dfs0File).ReadItemTimeStepNext();
+                        IDfsItemData itemData = Dfs0File.ReadItemTimeStepNext();
 
                         // The element type of the first read decides OkDouble for the whole file;
                         // later writes use it to pick double or float arrays.
@@ -531,7 +531,7 @@ namespace EvnoMex
 
             // Both delete values are set to NoDataValue so that missing values read back as the
             // same number.
-            Builder.DeleteValueDouble = (double)NoDataValue;
+            Builder.DeleteValueDouble = NoDataValue;
             // geographical undefined
             Builder.SetGeographicalProjection(factory.CreateProjectionUndefined());
 
@@ -584,7 +584,7 @@ namespace EvnoMex
         {
             Array WriteArray = OkDouble ? (Array)new double[1] : new float[1];
             WriteArray.SetValue(Value, 0);
-            ((IDfsFileIO)Dfs0File).WriteItemTimeStepNext(kT*dT, WriteArray);
+            Dfs0File.WriteItemTimeStepNext(kT*dT, WriteArray);
         }
 
         /// <summary>
@@ -617,9 +617,9 @@ namespace EvnoMex
                         else
                             WriteArray[0] = NoDataValue;
                         if (okEqui)
-                            ((IDfsFileIO)Dfs0File).WriteItemTimeStepNext(0, WriteArray);
+                            Dfs0File.WriteItemTimeStepNext(0, WriteArray);
                         else
-                            ((IDfsFileIO)Dfs0File).WriteItemTimeStepNext(T[kt].Subtract(T[0]).TotalSeconds, WriteArray);
+                            Dfs0File.WriteItemTimeStepNext(T[kt].Subtract(T[0]).TotalSeconds, WriteArray);
                     }
                 }
             }
@@ -637,9 +637,9 @@ namespace EvnoMex
                         else
                             WriteArray[0] = NoDataValue;
                         if (okEqui)
-                            ((IDfsFileIO)Dfs0File).WriteItemTimeStepNext(0, WriteArray);
+                            Dfs0File.WriteItemTimeStepNext(0, WriteArray);
                         else
-                            ((IDfsFileIO)Dfs0File).WriteItemTimeStepNext(T[kt].Subtract(T[0]).TotalSeconds, WriteArray);
+                            Dfs0File.WriteItemTimeStepNext(T[kt].Subtract(T[0]).TotalSeconds, WriteArray);
                     }
                 }
             }

@@ -374,13 +374,13 @@ namespace EvnoMex {
             // PreviewKXc[c] holds the pixel column at the centre of grid column c. With nZoomIn =
             // 4 that is 2, 6, 10, ... Each column is written once per covering pixel, always from
             // the start of its block, so every column ends up set.
-            PreviewKXc = Math1D.Uniform(nX, (int)(-1));
+            PreviewKXc = Math1D.Uniform(nX, -1);
             for (int iC = 0; iC < nX * nZoomIn; iC++) {
                 PreviewKXc[iC / nZoomIn] = (int)Math.Truncate(iC - iC % nZoomIn + nZoomIn / 2.0);
             }
             // Rows are indexed from the top of the image, so the row index is flipped back to grid
             // order. The centre pixel row of each block is found the same way.
-            PreviewKYc = Math1D.Uniform(nY, (int)(-1));
+            PreviewKYc = Math1D.Uniform(nY, -1);
             for (int iR = 0; iR < nY * nZoomIn; iR++)
                 PreviewKYc[(nY - 1) - (iR / nZoomIn)] = (int)Math.Truncate(iR - iR % nZoomIn + nZoomIn / 2.0);
 
@@ -407,23 +407,23 @@ namespace EvnoMex {
             _zoomin[0] = nYmax / (y1r - y0r) / nY;
             _zoomin[1] = nXmax / (x1r - x0r) / nX;
             float[] zoomin = _zoomin;
-            int nZoomIn = (int)(Math.Round((double)(zoomin.Min())));
+            int nZoomIn = (int)Math.Round(zoomin.Min());
             if (nZoomIn > 1) {
                 // The zoomed size nX * nZoomIn must fit in an int, otherwise the pixel indexes
                 // below overflow. The factor is capped in long arithmetic before ZoomIn allocates
                 // the image.
-                if (((long)nZoomIn * (long)nX) > (long)(int.MaxValue)) nZoomIn = int.MaxValue / nX;
-                if (((long)nZoomIn*(long)nY) > (long)(int.MaxValue)) nZoomIn = int.MaxValue / nY;
+                if ((long)nZoomIn * nX > int.MaxValue) nZoomIn = int.MaxValue / nX;
+                if ((long)nZoomIn*nY > int.MaxValue) nZoomIn = int.MaxValue / nY;
                 values2 = Math2D.ZoomIn(values2, nY, nX, nZoomIn);
             } else
                 nZoomIn = 1;
 
             // Pixel bounds of the window inside the zoomed image. The max bounds are inclusive,
             // hence the - 1: with nX * nZoomIn = 800 and x1r = 1 the last pixel is 799.
-            int xmin = (int)(Math.Round((double)(nX * nZoomIn * x0r)));
-            int xmax = (int)(Math.Round((double)(nX * nZoomIn * x1r))) - 1;
-            int ymin = (int)(Math.Round((double)(nY * nZoomIn * y0r)));
-            int ymax = (int)(Math.Round((double)(nY * nZoomIn * y1r))) - 1;
+            int xmin = (int)Math.Round(nX * nZoomIn * x0r);
+            int xmax = (int)Math.Round(nX * nZoomIn * x1r) - 1;
+            int ymin = (int)Math.Round(nY * nZoomIn * y0r);
+            int ymax = (int)Math.Round(nY * nZoomIn * y1r) - 1;
 
             Bitmap img;
             if (opColor == 0)
@@ -435,13 +435,13 @@ namespace EvnoMex {
 
             // Grid columns outside the window keep -1, and callers can read that as "not visible".
             // Offsets are relative to xmin because the bitmap starts at the window edge.
-            PreviewKXc = Math1D.Uniform(nX, (int)(-1));
+            PreviewKXc = Math1D.Uniform(nX, -1);
             for (int iC = xmin; iC <= xmax; iC++) {
-                PreviewKXc[iC / nZoomIn] = (int)(Math.Truncate((double)(iC - iC % nZoomIn - xmin) + nZoomIn / 2.0));
+                PreviewKXc[iC / nZoomIn] = (int)Math.Truncate(iC - iC % nZoomIn - xmin + nZoomIn / 2.0);
             }
-            PreviewKYc = Math1D.Uniform(nY, (int)(-1));
+            PreviewKYc = Math1D.Uniform(nY, -1);
             for (int iR = ymin; iR <= ymax; iR++)
-                PreviewKYc[(nY - 1) - (iR / nZoomIn)]=(int)(Math.Truncate((double)(iR-iR%nZoomIn-ymin) + nZoomIn / 2.0));
+                PreviewKYc[(nY - 1) - (iR / nZoomIn)]=(int)Math.Truncate(iR-iR%nZoomIn-ymin + nZoomIn / 2.0);
                
             Preview=img;
         }
@@ -491,8 +491,8 @@ namespace EvnoMex {
             // The M21_Misc custom block stores the grid orientation in its first slot, next to the
             // fixed values written here.
             Builder.AddCustomBlock(factory.CreateCustomBlock<float>("M21_Misc", new float[] { 
-                Convert.ToSingle(Orientation), (float) (0.2), -dX, (float) (10.0), 
-                (float) 0, (float) 0, (float) 0 }));
+                Convert.ToSingle(Orientation), 0.2f, -dX, 10f, 
+                0, 0, 0 }));
     
             // Blank item names are replaced with "Item k" so every dynamic item gets a usable
             // name.
@@ -628,10 +628,10 @@ namespace EvnoMex {
             GetSouthing();
             original.GetSouthing();
 
-            Values = Math2D.NearestNeighbor(original.Values, original.nY, original.nX, (float)0,
-                (float)original.dY, (float)0, (float)original.dX, original.NoDataValue,
-                nY, nX, Convert.ToSingle(Northing - original.Northing), (float)dY,
-                Convert.ToSingle(Easting - original.Easting), (float)dX, NoDataValue);
+            Values = Math2D.NearestNeighbor(original.Values, original.nY, original.nX, 0,
+                original.dY, 0, original.dX, original.NoDataValue,
+                nY, nX, Convert.ToSingle(Northing - original.Northing), dY,
+                Convert.ToSingle(Easting - original.Easting), dX, NoDataValue);
             GetParam();
             OkValues = true;
          }
@@ -639,10 +639,10 @@ namespace EvnoMex {
             GetSouthing();
             original.GetSouthing();
 
-            Values = Math2D.Bilinear(original.Values, original.nY, original.nX, (float)0,
-                (float)original.dY, (float)0, (float)original.dX, original.NoDataValue,
-                nY, nX, Convert.ToSingle(Northing - original.Northing), (float)dY,
-                Convert.ToSingle(Easting - original.Easting), (float)dX, NoDataValue);
+            Values = Math2D.Bilinear(original.Values, original.nY, original.nX, 0,
+                original.dY, 0, original.dX, original.NoDataValue,
+                nY, nX, Convert.ToSingle(Northing - original.Northing), dY,
+                Convert.ToSingle(Easting - original.Easting), dX, NoDataValue);
             GetParam();
             OkValues = true;
         }
@@ -698,8 +698,8 @@ namespace EvnoMex {
                     MzCart.Xy2Geo(x0, y0, out Xp, out Yp);
                     double xp0, yp0;
                     original.MzCart.Geo2Xy(Xp, Yp, out xp0, out yp0);
-                    int i = (int) Math.Round((double)(xp0 / original.dX - 0.5f));
-                    int j = (int) Math.Round((double)(yp0 / original.dY - 0.5f));
+                    int i = (int) Math.Round(xp0 / original.dX - 0.5f);
+                    int j = (int) Math.Round(yp0 / original.dY - 0.5f);
                     if (0 <= i && i <= original.nX - 1 && 0 <= j && j <= original.nY - 1) {
                         if (original.Values[j, i] != original.NoDataValue) {
                             Values[iRow, jColumn] = original.Values[j, i];
@@ -827,7 +827,7 @@ namespace EvnoMex {
             for (int j = 0; j < nY; j++) {
                 for (int i = 0; i < nX; i++) {
                     if (Values[j, i] != NoDataValue) {
-                        int gv = (int)Math.Round((double)Values[j, i]);
+                        int gv = (int)Math.Round(Values[j, i]);
                         bool found = false;
                         for (int k = 0; k < nGridCodes; k++) {
                             found = (gv == gridCodes[k]);
@@ -859,7 +859,7 @@ namespace EvnoMex {
                 for (int i = 0; i < nX; i++) {
                     gridIndexes[j, i] = -1;
                     if (Values[j, i] != NoDataValue) {
-                        int gv = (int)Math.Round((double)Values[j, i]);
+                        int gv = (int)Math.Round(Values[j, i]);
                         for (int k = 0; k < nGC; k++) {
                             if (gv == GC[k]) {
                                 gridIndexes[j, i] = k;

@@ -411,7 +411,7 @@ namespace EvnoMex
             // T must hold at least one time. T[0] becomes the start of the calendar axis.
             Builder.SetTemporalAxis(theFactory.CreateTemporalEqCalendarAxis(eumUnit.eumUsec, T[0], T0, dT));
             Builder.SetSpatialAxis(theFactory.CreateAxisEqD3(eumUnit.eumUmeter, nX, X0, dX, nY, Y0, dY, nZ, Z0, dZ));
-            Builder.DeleteValueFloat = (float)NoDataValue;
+            Builder.DeleteValueFloat = NoDataValue;
 
             for (int i = 0; i < nI; i++)
             {
@@ -456,7 +456,7 @@ namespace EvnoMex
                     // The file is reopened for editing so that WriteMatrix can overwrite values.
                     // This only happens when okFillNoDataValues is set; otherwise Dfs3File is not
                     // assigned here.
-                    Dfs3File = (Dfs3File)DfsFileFactory.Dfs3FileOpenEdit(Path.Combine(FilePath, FileName));
+                    Dfs3File = DfsFileFactory.Dfs3FileOpenEdit(Path.Combine(FilePath, FileName));
                 }
                 return true;
             }

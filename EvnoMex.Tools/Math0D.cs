@@ -112,7 +112,7 @@ namespace EvnoMex
             // Linear extrapolation: elapsed time is scaled by remaining steps over done steps.
             // Example: 30 s for kT = 10 of nT = 40 gives 30 * 30 / 10 = 90 s, shown as "1.5
             // minutes". kT = 0 divides by zero and gives infinity or NaN.
-            dTs *= (double)(nT - kT) / (double)kT;
+            dTs *= (double)(nT - kT) / kT;
             string s;
             if (dTs < 60)
                 s = dTs.ToString("0") + " seconds";

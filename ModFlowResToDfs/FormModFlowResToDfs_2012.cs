@@ -771,7 +771,7 @@ namespace EvnoMex
 									{
 										if (abortOnEscape())
 											return;
-										R[item, j, l, m, n] = (float)A2out[m, n];
+										R[item, j, l, m, n] = A2out[m, n];
 									}
 							}
 
@@ -961,7 +961,7 @@ namespace EvnoMex
 						}
 						for (int m = 0; m < _dfs3FileOut.nY; m++)
 							for (int n = 0; n < _dfs3FileOut.nX; n++)
-								R[i, j, m, n] = (float)A2out[m, n];
+								R[i, j, m, n] = A2out[m, n];
 					}
 
 				// Copy results in H

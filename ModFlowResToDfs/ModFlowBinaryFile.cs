@@ -627,8 +627,8 @@ namespace EvnoMex
             switch (precision)
             {
                 case 1:
-                    pertim = (float)br.ReadSingle();
-                    totim = (float)br.ReadSingle();
+                    pertim = br.ReadSingle();
+                    totim = br.ReadSingle();
                     break;
                 case 2:
                     pertim = (float)br.ReadDouble();
@@ -683,7 +683,7 @@ namespace EvnoMex
             switch (precision)
             {
                 case 1:
-                    totim = (float)br.ReadSingle();
+                    totim = br.ReadSingle();
                     break;
                 case 2:
                     totim = (float)br.ReadDouble();
@@ -747,9 +747,9 @@ namespace EvnoMex
                 switch (precision)
                 {
                     case 1:
-                        delt = (float)br.ReadSingle();
-                        pertim = (float)br.ReadSingle();
-                        totim = (float)br.ReadSingle();
+                        delt = br.ReadSingle();
+                        pertim = br.ReadSingle();
+                        totim = br.ReadSingle();
                         break;
                     case 2:
                         delt = (float)br.ReadDouble();
@@ -775,7 +775,7 @@ namespace EvnoMex
                         for (int iLay = 0; iLay < nlay; iLay++)
                             for (int i = 0; i < nrow; i++)
                                 for (int j = 0; j < ncol; j++)
-                                    m3D[iLay, i, j] = (float)br.ReadSingle();
+                                    m3D[iLay, i, j] = br.ReadSingle();
                     }
                     else if (precision == 2)
                     {
@@ -802,7 +802,7 @@ namespace EvnoMex
                             {
                                 int node = br.ReadInt32();
                                 GetKrKc(node, nlay, nrow, ncol, out kl, out kr, out kc);
-                                m3D[kl, kr, kc] = (float)br.ReadSingle();
+                                m3D[kl, kr, kc] = br.ReadSingle();
                             }
                         }
                         else if (precision == 2)
@@ -846,7 +846,7 @@ namespace EvnoMex
                                     {
                                         il = nlay - 1;
                                     }
-                                    m3D[il, i, j] = (float)br.ReadSingle();
+                                    m3D[il, i, j] = br.ReadSingle();
                                 }
                         }
                         else if (precision == 2)
@@ -882,7 +882,7 @@ namespace EvnoMex
                         {
                             for (int i = 0; i < nrow; i++)
                                 for (int j = 0; j < ncol; j++)
-                                    m3D[il, i, j] = (float)br.ReadSingle();
+                                    m3D[il, i, j] = br.ReadSingle();
                         }
                         else if (precision == 2)
                         {
@@ -918,7 +918,7 @@ namespace EvnoMex
                                 // stored. The rest are read just to keep the stream aligned.
                                 for (int j = 0; j <= nauxM; j++)
                                 {
-                                    auxReal = (float)br.ReadSingle();
+                                    auxReal = br.ReadSingle();
                                     if (j == 0) m3D[kl, kr, kc] = auxReal;
                                 }
                             }
