@@ -353,10 +353,9 @@ namespace EvnoMex {
         /// 4 x 4 block. Values is flipped vertically first so row 0 is drawn at the bottom.
         /// </summary>
         public void GetPreview(int nXmax, int nYmax, float zmin, float zmax, int opColor) {
-            double[] _zoomin = new double[2];
-            _zoomin[0] = (double)nYmax / nY;
-            _zoomin[1] = (double)nXmax / nX;
-            double[] zoomin = _zoomin;
+            double[] zoomin = new double[2];
+            zoomin[0] = (double)nYmax / nY;
+            zoomin[1] = (double)nXmax / nX;
             // A factor that rounds to 0 or 1 means no zoom. The else branch forces 1 so the pixel
             // arithmetic below never divides by zero.
             int nZoomIn = (int)Math.Round(zoomin.Min());
@@ -403,10 +402,9 @@ namespace EvnoMex {
         
             float[,] values2 = Math2D.Reflection(Values, nY, nX, true, false);
         
-            float[] _zoomin = new float[2];
-            _zoomin[0] = nYmax / (y1r - y0r) / nY;
-            _zoomin[1] = nXmax / (x1r - x0r) / nX;
-            float[] zoomin = _zoomin;
+            float[] zoomin = new float[2];
+            zoomin[0] = nYmax / (y1r - y0r) / nY;
+            zoomin[1] = nXmax / (x1r - x0r) / nX;
             int nZoomIn = (int)Math.Round(zoomin.Min());
             if (nZoomIn > 1) {
                 // The zoomed size nX * nZoomIn must fit in an int, otherwise the pixel indexes

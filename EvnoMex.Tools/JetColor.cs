@@ -77,7 +77,7 @@ namespace EvnoMex
             int r = Convert.ToInt32(Math.Round(Math0D.Interpolate(Red(gray), 0.0, 0.0, 1.0, 255.0)));
             int g = Convert.ToInt32(Math.Round(Math0D.Interpolate(Green(gray), 0.0, 0.0, 1.0, 255.0)));
             int b = Convert.ToInt32(Math.Round(Math0D.Interpolate(Blue(gray), 0.0, 0.0, 1.0, 255.0)));
-            return Color.FromArgb(r, g, b); ;
+            return Color.FromArgb(r, g, b);
         }
         /// <summary>
         /// A trapezoid: 0 at -0.75 and below, rising to 1 at -0.25, flat to 0.25, falling to 0 at

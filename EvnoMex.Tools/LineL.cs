@@ -57,10 +57,6 @@ namespace EvnoMex
                 }
                 a0 = -aY * p1.Y - aX * p1.X;
                 Normalize();
-                double chk = -aY * p2.Y - aX * p2.X;
-                if (Math.Abs(a0 - chk) > presXY)
-                {
-                }
              }
         }
 
@@ -94,10 +90,6 @@ namespace EvnoMex
             }
             a0 = -aY * y1 - aX * x1;
             Normalize();
-            double chk = -aY * y2 - aX * x2;
-            if (Math.Abs(a0 - chk) > presXY)
-            {
-            }
         }
 
         /// <summary>

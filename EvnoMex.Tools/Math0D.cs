@@ -290,14 +290,8 @@ namespace EvnoMex
                 // decimals are cut with it so they never exceed the total. If no decimal count
                 // fits, the last, widest-than-allowed text with zero decimals is returned.
                 loop = s.Length > totalWidth;
-                if (loop) //Reduce number of decimals
-                {
-                }
                 nDecimals -= 1;
                 if (nDecimalsFixed > nDecimals) nDecimalsFixed -= 1;
-            }
-            if (loop)
-            {
             }
             return s;
         }
@@ -320,14 +314,8 @@ namespace EvnoMex
                 // Same narrowing as the float version: one decimal less per pass, fixed decimals
                 // capped by it.
                 loop = s.Length > totalWidth;
-                if (loop) //Reduce number of decimals
-                {
-                }
                 nDecimals -= 1;
                 if (nDecimalsFixed > nDecimals) nDecimalsFixed -= 1;
-            }
-            if (loop)
-            {
             }
             return s;
         }
@@ -342,9 +330,6 @@ namespace EvnoMex
                 // Keeps only printable ASCII, codes 32 to 126; each other char becomes s1, which
                 // may be empty to drop it.
                 s += (c0 < 32 || c0 > 126) ? s1 : c0.ToString();
-            }
-            if (!s.Equals(s0))
-            {
             }
             return s;
         }

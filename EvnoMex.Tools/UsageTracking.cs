@@ -770,7 +770,6 @@ namespace EvnoMex
 			string buildNumber = "";
 			while (i < swidtag.Length)
 			{
-				string s = swidtag[i].Trim();
 				if (swidtag[i].Trim().Contains("<swid:name id=\"version_name\">"))
 				{
 					buildNumber = swidtag[i].Substring(swidtag[i].IndexOf(">") + 1);

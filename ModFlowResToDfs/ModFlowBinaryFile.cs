@@ -894,7 +894,7 @@ namespace EvnoMex
                 }
                 else if (iCode == 5)
                 {//list with Auxillary variables
-                    int aux = br.ReadInt32(); ;
+                    int aux = br.ReadInt32();
                     int nauxM = aux - 1;
                     // The aux names are read only to advance the stream.
                     for (int j = 0; j < nauxM; j++)
