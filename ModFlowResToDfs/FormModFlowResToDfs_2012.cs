@@ -1204,7 +1204,7 @@ namespace EvnoMex
 			// 10000. nY is then recomputed with the new cell size.
 			if (nX > _nXYmax)
 			{
-				drcMin = Xtot / 10000.0f;
+				drcMin = Xtot / _nXYmax;
 				nX = _nXYmax;
 				nY = (int)Math.Ceiling(Ytot / drcMin);
 			}
@@ -1212,7 +1212,7 @@ namespace EvnoMex
 			// it triggers, nX is recomputed and can only shrink.
 			if (nY > _nXYmax)
 			{
-				drcMin = Ytot / 10000.0f;
+				drcMin = Ytot / _nXYmax;
 				nX = (int)Math.Ceiling(Xtot / drcMin);
 				nY = _nXYmax;
 			}

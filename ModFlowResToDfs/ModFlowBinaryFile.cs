@@ -406,8 +406,8 @@ namespace EvnoMex
                                 // A non-positive layer count marks the compact record form, which
                                 // carries an extra int code and three time reals. A positive count
                                 // means a plain full 3D array with code 0.
-                                int iCode = Nlay > 0 ? 0 : BudgetFile.ReadInt32();
-                                if (iCode != 0)
+                                int iCode = Nlay > 0 ? ICODE_0_NOT_SPECIFIED : BudgetFile.ReadInt32();
+                                if (iCode != ICODE_0_NOT_SPECIFIED)
                                 {
                                     isCompact = true;
                                     switch (i)
@@ -426,14 +426,14 @@ namespace EvnoMex
                                 }
                                 // Codes 0 and 1 hold nlay*ncol*nrow reals. Example: 3 layers of
                                 // 100x50 in double precision skip 3*100*50*8 = 120000 bytes.
-                                if (iCode == 0 || iCode == 1)
+                                if (iCode == ICODE_0_NOT_SPECIFIED || iCode == ICODE_1_GRID_3D)
                                 {
                                     BudgetFile.BaseStream.Position += nlay * Ncol * Nrow * memSize;
                                 }
                                 else
                                 {
                                     int Naux;
-                                    if (iCode == 2)
+                                    if (iCode == ICODE_2_SIMPLE_LIST)
                                     {
                                         Naux = BudgetFile.ReadInt32();
                                         // Code 2 is a list of Naux entries, each a 4-byte cell
@@ -441,17 +441,17 @@ namespace EvnoMex
                                         // precision skip 10*(4+4) = 80 bytes.
                                         BudgetFile.BaseStream.Position += Naux * (4 + memSize);
                                     }
-                                    else if (iCode == 3)
+                                    else if (iCode == ICODE_3_GRID_2D_PAIR)
                                     {
                                         // Code 3 holds one 4-byte layer number and one real per
                                         // column/row cell.
                                         BudgetFile.BaseStream.Position += Ncol * Nrow * (4 + memSize);
                                     }
-                                    else if (iCode == 4)
+                                    else if (iCode == ICODE_4_GRID_2D_SINGLE)
                                     {
                                         BudgetFile.BaseStream.Position += Ncol * Nrow * memSize;
                                     }
-                                    else if (iCode == 5)
+                                    else if (iCode == ICODE_5_LIST_WITH_AUX)
                                     {
                                         // Code 5 stores the count of values per list entry. The
                                         // first value is the flow itself, so only aux-1 name
@@ -740,9 +740,9 @@ namespace EvnoMex
             nlay = System.Math.Abs(Nlay);
             // A positive layer count means the older full-array form with no code and no times, so
             // delt, pertim and totim stay 0.
-            iCode = Nlay > 0 ? 0 : br.ReadInt32();
+            iCode = Nlay > 0 ? ICODE_0_NOT_SPECIFIED : br.ReadInt32();
 
-            if (iCode != 0)
+            if (iCode != ICODE_0_NOT_SPECIFIED)
             {
                 switch (precision)
                 {
@@ -763,7 +763,7 @@ namespace EvnoMex
             m3D = new float[nlay, nrow, ncol];
             int memSize = precision * 4;
 
-            if (iCode == 0 || iCode == 1)
+            if (iCode == ICODE_0_NOT_SPECIFIED || iCode == ICODE_1_GRID_3D)
             { //No auxillary data
                 nNextBytes = okReadM3D ? 0 : nlay * ncol * nrow * memSize;                
   
@@ -788,7 +788,7 @@ namespace EvnoMex
             }
             else
             { //Some auxillary data
-                if (iCode == 2)
+                if (iCode == ICODE_2_SIMPLE_LIST)
                 {//compact data structure
                     int Naux = br.ReadInt32();
                     nNextBytes = okReadM3D ? 0 : Naux * (4 + memSize);//Skipping Real numbers and NODES/ICELLs 
@@ -816,7 +816,7 @@ namespace EvnoMex
                         }
                     }
                 }
-                else if (iCode == 3)
+                else if (iCode == ICODE_3_GRID_2D_PAIR)
                 {
                     nNextBytes = okReadM3D ? 0 : ncol * nrow * (4 + memSize);//Skipping Real numbers and layer numbers
 
@@ -869,7 +869,7 @@ namespace EvnoMex
                         }
                     }
                 }
-                else if (iCode == 4)
+                else if (iCode == ICODE_4_GRID_2D_SINGLE)
                 {
                     nNextBytes = okReadM3D ? 0 : ncol * nrow * memSize;//Skipping Real numbers                   
 
@@ -892,7 +892,7 @@ namespace EvnoMex
                         }
                     }
                 }
-                else if (iCode == 5)
+                else if (iCode == ICODE_5_LIST_WITH_AUX)
                 {//list with Auxillary variables
                     int aux = br.ReadInt32();
                     int nauxM = aux - 1;
