@@ -227,67 +227,67 @@ namespace EvnoMex {
             this.Preview = source.Preview;
         }        
         public string ToStr() {
-            string rtA = "";
+            string report = "";
 
-            rtA += "FileName = " + FileName + Environment.NewLine;
-            rtA += "FilePath = " + FilePath + Environment.NewLine;
-            if (Dfs2File == null) rtA += "dfs2File = null" + Environment.NewLine;
-            else rtA += "dfs2File = NOT null" + Environment.NewLine;
-            if (Builder == null) rtA += "builder = null" + Environment.NewLine;
-            else rtA += "builder = NOT null" + Environment.NewLine;
-            rtA += "dataType = " + dataType.ToString("0") + Environment.NewLine;
-            rtA += "nX = " + nX.ToString("0") + Environment.NewLine;
-            rtA += "X0 = " + X0.ToString() + Environment.NewLine;
-            rtA += "dX = " + dX.ToString() + Environment.NewLine;
-            rtA += "nY = " + nY.ToString("0") + Environment.NewLine;
-            rtA += "Y0 = " + Y0.ToString() + Environment.NewLine;
-            rtA += "dY = " + dY.ToString() + Environment.NewLine;
-            rtA += "nT = " + nT.ToString("0") + Environment.NewLine;
-            rtA += "T0 = " + T0.ToString() + Environment.NewLine;
-            rtA += "dT = " + dT.ToString() + Environment.NewLine;
+            report += "FileName = " + FileName + Environment.NewLine;
+            report += "FilePath = " + FilePath + Environment.NewLine;
+            if (Dfs2File == null) report += "dfs2File = null" + Environment.NewLine;
+            else report += "dfs2File = NOT null" + Environment.NewLine;
+            if (Builder == null) report += "builder = null" + Environment.NewLine;
+            else report += "builder = NOT null" + Environment.NewLine;
+            report += "dataType = " + dataType.ToString("0") + Environment.NewLine;
+            report += "nX = " + nX.ToString("0") + Environment.NewLine;
+            report += "X0 = " + X0.ToString() + Environment.NewLine;
+            report += "dX = " + dX.ToString() + Environment.NewLine;
+            report += "nY = " + nY.ToString("0") + Environment.NewLine;
+            report += "Y0 = " + Y0.ToString() + Environment.NewLine;
+            report += "dY = " + dY.ToString() + Environment.NewLine;
+            report += "nT = " + nT.ToString("0") + Environment.NewLine;
+            report += "T0 = " + T0.ToString() + Environment.NewLine;
+            report += "dT = " + dT.ToString() + Environment.NewLine;
             for (int k = 0; k < nT; k++) {
-                rtA += "T[" + k.ToString("0") + "] = " + T[k].ToString(CultureInfo.CurrentCulture) + Environment.NewLine;
+                report += "T[" + k.ToString("0") + "] = " + T[k].ToString(CultureInfo.CurrentCulture) + Environment.NewLine;
             }
-            rtA += "ProjectionType = " + projectionType.ToString() + Environment.NewLine;
-            rtA += "ProjName = " + ProjName + Environment.NewLine;
-            rtA += "Longitude = " + Longitude.ToString() + Environment.NewLine;
-            rtA += "Latitude = " + Latitude.ToString() + Environment.NewLine;
-            rtA += "Orientation = " + Orientation.ToString() + Environment.NewLine;
-            rtA += "Easting = " + Easting.ToString() + Environment.NewLine;
-            rtA += "Northing = " + Northing.ToString() + Environment.NewLine;
-            rtA += "Rotation = " + Rotation.ToString() + Environment.NewLine;
-            rtA += "Southing = " + Southing.ToString() + Environment.NewLine;
-            rtA += "MzCart = " + MzCart + Environment.NewLine;
-            rtA += "NODATA_value = " + NoDataValue.ToString() + Environment.NewLine;
-            rtA += "nI = " + nI.ToString("0") + Environment.NewLine;
+            report += "ProjectionType = " + projectionType.ToString() + Environment.NewLine;
+            report += "ProjName = " + ProjName + Environment.NewLine;
+            report += "Longitude = " + Longitude.ToString() + Environment.NewLine;
+            report += "Latitude = " + Latitude.ToString() + Environment.NewLine;
+            report += "Orientation = " + Orientation.ToString() + Environment.NewLine;
+            report += "Easting = " + Easting.ToString() + Environment.NewLine;
+            report += "Northing = " + Northing.ToString() + Environment.NewLine;
+            report += "Rotation = " + Rotation.ToString() + Environment.NewLine;
+            report += "Southing = " + Southing.ToString() + Environment.NewLine;
+            report += "MzCart = " + MzCart + Environment.NewLine;
+            report += "NODATA_value = " + NoDataValue.ToString() + Environment.NewLine;
+            report += "nI = " + nI.ToString("0") + Environment.NewLine;
             for (int k = 0; k < nI; k++) {
-                rtA += "nameI[" + k.ToString("0") + "] = " + NameI[k] + Environment.NewLine;
-                rtA += "QuantityI[" + k.ToString("0") + "] = " + QuantityI[k] + Environment.NewLine;
+                report += "nameI[" + k.ToString("0") + "] = " + NameI[k] + Environment.NewLine;
+                report += "QuantityI[" + k.ToString("0") + "] = " + QuantityI[k] + Environment.NewLine;
             }
-            rtA += "nIs = " + nIs.ToString("0") + Environment.NewLine;
+            report += "nIs = " + nIs.ToString("0") + Environment.NewLine;
             for (int k = 0; k < nIs; k++) {
-                rtA += "nameIs[" + k.ToString("0") + "] = " + NameIs[k] + Environment.NewLine;
-                rtA += "QuantityIs[" + k.ToString("0") + "] = " + QuantityIs[k] + Environment.NewLine;
-                rtA += "listIs[" + k.ToString("0") + "] = " + ListIs[k] + Environment.NewLine;
+                report += "nameIs[" + k.ToString("0") + "] = " + NameIs[k] + Environment.NewLine;
+                report += "QuantityIs[" + k.ToString("0") + "] = " + QuantityIs[k] + Environment.NewLine;
+                report += "listIs[" + k.ToString("0") + "] = " + ListIs[k] + Environment.NewLine;
             }
-            rtA += "okHeader = " + OkHeader.ToString() + Environment.NewLine;
-            rtA += "kI = " + kI.ToString("0") + Environment.NewLine;
-            rtA += "kT = " + kT.ToString("0") + Environment.NewLine;
+            report += "okHeader = " + OkHeader.ToString() + Environment.NewLine;
+            report += "kI = " + kI.ToString("0") + Environment.NewLine;
+            report += "kT = " + kT.ToString("0") + Environment.NewLine;
             if (Values != null) {
                 for (int j = 0; j < nX; j++) {
                     for (int i = 0; i < nY; i++) {
-                        rtA += "Values[" + i.ToString("0") + "," + j.ToString("0") + "] = " + Values[i, j].ToString() + Environment.NewLine;
+                        report += "Values[" + i.ToString("0") + "," + j.ToString("0") + "] = " + Values[i, j].ToString() + Environment.NewLine;
                     }
                 }
             } else {
-                rtA += "Values = null" + Environment.NewLine;
+                report += "Values = null" + Environment.NewLine;
             }
-            rtA += "okValues = " + OkValues.ToString() + Environment.NewLine;
-            rtA += "vmin = " + Vmin.ToString() + Environment.NewLine;
-            rtA += "vmax = " + Vmax.ToString() + Environment.NewLine;
-            rtA += "nNODATA = " + nNoData.ToString() + Environment.NewLine;
+            report += "okValues = " + OkValues.ToString() + Environment.NewLine;
+            report += "vmin = " + Vmin.ToString() + Environment.NewLine;
+            report += "vmax = " + Vmax.ToString() + Environment.NewLine;
+            report += "nNODATA = " + nNoData.ToString() + Environment.NewLine;
 
-            return rtA;
+            return report;
         }
         /// <summary>
         /// Reads item kI (zero-based here, one-based in the DFS call) at time step kT. To2DArray

@@ -103,48 +103,48 @@ namespace EvnoMex
             //
             // Tolerance does only apply for the last decimal point
             //
-            string i;
+            string line;
             using (StreamReader rd = new StreamReader(sFileName))
             using (StreamReader rdc = new StreamReader(fnc))
-            while ((i = rd.ReadLine()) != null)
+            while ((line = rd.ReadLine()) != null)
             {
-                string j = rdc.ReadLine();
-                if (j == null) return false;
+                string lineComp = rdc.ReadLine();
+                if (lineComp == null) return false;
                 // Lines holding paths, progress or timings differ from run to run, so they pass
                 // without being compared.
-                if (i.Contains("File path:"))
+                if (line.Contains("File path:"))
                 {
                 }
                 else
-                if (i.Contains("Path:"))
+                if (line.Contains("Path:"))
                 {
                 }
                 else
-                if (i.Contains("Processing"))
+                if (line.Contains("Processing"))
                 {
                 }
                 else
-                if (i.Contains("Elapsed time"))
+                if (line.Contains("Elapsed time"))
                 {
                 }
                 else
-                if (i.Contains("Elapsed Time"))
+                if (line.Contains("Elapsed Time"))
                 {
                 }
                 else
-                if (i.Contains("( ft/day )") && j.Contains("( ft/d )"))
+                if (line.Contains("( ft/day )") && lineComp.Contains("( ft/d )"))
                 {
                 }
                 else
-                if (i.Contains("( ft/d )") && j.Contains("( ft/day )"))
+                if (line.Contains("( ft/d )") && lineComp.Contains("( ft/day )"))
                 {
                 }
                 else
-                if (i.Contains("Remaining ") && i.Contains("..."))
+                if (line.Contains("Remaining ") && line.Contains("..."))
                 {
                     // A progress line matches when the text before "Remaining " is equal. The
                     // countdown after it is ignored.
-                    if (j.Contains("Remaining ") && i.Substring(0, i.IndexOf("Remaining ")).Equals(j.Substring(0, j.IndexOf("Remaining "))))
+                    if (lineComp.Contains("Remaining ") && line.Substring(0, line.IndexOf("Remaining ")).Equals(lineComp.Substring(0, lineComp.IndexOf("Remaining "))))
                     {
                     }
                     else
@@ -153,30 +153,30 @@ namespace EvnoMex
                     }
                 }
                 else
-                if (i.Contains("Warning: Deleting file") && j.Contains("Warning: Deleting file"))
+                if (line.Contains("Warning: Deleting file") && lineComp.Contains("Warning: Deleting file"))
                 {
                 }
                 else
                 {
                     // Skips one deleting-file warning found in only one of the logs, so the lines
                     // after it line up again. Two warnings in a row stay out of step.
-                    if (!i.Contains("Warning: Deleting file") && j.Contains("Warning: Deleting file")) j = rdc.ReadLine();
+                    if (!line.Contains("Warning: Deleting file") && lineComp.Contains("Warning: Deleting file")) lineComp = rdc.ReadLine();
                     else
-                        if (i.Contains("Warning: Deleting file") && !j.Contains("Warning: Deleting file")) i = rd.ReadLine();
+                        if (line.Contains("Warning: Deleting file") && !lineComp.Contains("Warning: Deleting file")) line = rd.ReadLine();
                     // A skipped warning may have been the last line: an end of this log leaves
                     // only extra lines in comp, an end of comp leaves lines of this log unmatched.
-                    if (i == null) break;
-                    if (j == null) return false;
-                    if (!i.Equals(j))
+                    if (line == null) break;
+                    if (lineComp == null) return false;
+                    if (!line.Equals(lineComp))
                     {
-                        string[] r1 = i.Split(',');
-                        string[] r2 = j.Split(',');
+                        string[] r1 = line.Split(',');
+                        string[] r2 = lineComp.Split(',');
                         if (r1.Length != r2.Length) return false;
                         // Lines without commas are split into fields at ':' instead.
                         if (r1.Length == 1)
                         {
-                            r1 = i.Split(':');
-                            r2 = j.Split(':');
+                            r1 = line.Split(':');
+                            r2 = lineComp.Split(':');
                             if (r1.Length != r2.Length) return false;
                         }
                         for (int k = 0; k < r1.Length; k++)

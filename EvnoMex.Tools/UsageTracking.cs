@@ -740,17 +740,17 @@ namespace EvnoMex
 		/// 
 		private int GetArrayIndexFromDatabaseIndexToolID(int DBIndex, int[] DBIndexArray)
 		{
-			// Binary search that requires ascending ids. sup is the lower bound and inf the upper
-			// bound. For ids {2,4,7} and target 7, M=1 moves sup to 2, then M=2 matches.
-			int sup = 0;
-			int inf = DBIndexArray.Length - 1;
-			while (sup <= inf)
+			// Binary search that requires ascending ids. For ids {2,4,7} and target 7, M=1 moves
+			// lower to 2, then M=2 matches.
+			int lower = 0;
+			int upper = DBIndexArray.Length - 1;
+			while (lower <= upper)
 			{
 				// Both indices are non-negative, so the floor of the average equals integer
 				// division.
-				int M = (int)Math.Floor((sup + inf) / 2.0);
-				if (DBIndexArray[M] < DBIndex) sup = M + 1;
-				else if (DBIndexArray[M] > DBIndex) inf = M - 1;
+				int M = (int)Math.Floor((lower + upper) / 2.0);
+				if (DBIndexArray[M] < DBIndex) lower = M + 1;
+				else if (DBIndexArray[M] > DBIndex) upper = M - 1;
 				else return M;
 			}
 			// An empty array, or an id that is not present, gives -1.

@@ -432,14 +432,14 @@ namespace EvnoMex
                                 }
                                 else
                                 {
-                                    int Naux;
+                                    int nList;
                                     if (iCode == ICODE_2_SIMPLE_LIST)
                                     {
-                                        Naux = BudgetFile.ReadInt32();
-                                        // Code 2 is a list of Naux entries, each a 4-byte cell
+                                        nList = BudgetFile.ReadInt32();
+                                        // Code 2 is a list of nList entries, each a 4-byte cell
                                         // number plus one real. Example: 10 entries in single
                                         // precision skip 10*(4+4) = 80 bytes.
-                                        BudgetFile.BaseStream.Position += Naux * (4 + memSize);
+                                        BudgetFile.BaseStream.Position += nList * (4 + memSize);
                                     }
                                     else if (iCode == ICODE_3_GRID_2D_PAIR)
                                     {
@@ -462,11 +462,11 @@ namespace EvnoMex
                                         {
                                             string auxText = new string(BudgetFile.ReadChars(16));
                                         }
-                                        Naux = BudgetFile.ReadInt32();
+                                        nList = BudgetFile.ReadInt32();
                                         // Each list entry is a cell number plus 1+naux reals.
                                         // Example: naux=2 in double precision gives 4 + 8*3 = 28
                                         // bytes per entry.
-                                        BudgetFile.BaseStream.Position += Naux * (4 + memSize * (1 + naux));
+                                        BudgetFile.BaseStream.Position += nList * (4 + memSize * (1 + naux));
                                     }
                                     else
                                     {
@@ -790,15 +790,15 @@ namespace EvnoMex
             { //Some auxillary data
                 if (iCode == ICODE_2_SIMPLE_LIST)
                 {//compact data structure
-                    int Naux = br.ReadInt32();
-                    nNextBytes = okReadM3D ? 0 : Naux * (4 + memSize);//Skipping Real numbers and NODES/ICELLs 
+                    int nList = br.ReadInt32();
+                    nNextBytes = okReadM3D ? 0 : nList * (4 + memSize);//Skipping Real numbers and NODES/ICELLs 
 
                     int kl, kr, kc;
                     if (okReadM3D)
                     {
                         if (precision == 1)
                         {
-                            for (int iLay = 0; iLay < Naux; iLay++)
+                            for (int iList = 0; iList < nList; iList++)
                             {
                                 int node = br.ReadInt32();
                                 GetKrKc(node, nlay, nrow, ncol, out kl, out kr, out kc);
@@ -807,7 +807,7 @@ namespace EvnoMex
                         }
                         else if (precision == 2)
                         {
-                            for (int iLay = 0; iLay < Naux; iLay++)
+                            for (int iList = 0; iList < nList; iList++)
                             {
                                 int node = br.ReadInt32();
                                 GetKrKc(node, nlay, nrow, ncol, out kl, out kr, out kc);
@@ -901,8 +901,8 @@ namespace EvnoMex
                     {
                         string auxText = new string(br.ReadChars(16));
                     }
-                    int Naux = br.ReadInt32();
-                    nNextBytes = okReadM3D ? 0 : Naux * (4 + memSize * (1 + nauxM));
+                    int nList = br.ReadInt32();
+                    nNextBytes = okReadM3D ? 0 : nList * (4 + memSize * (1 + nauxM));
 
                     int kl, kr, kc;
                     float auxReal;
@@ -910,7 +910,7 @@ namespace EvnoMex
                     {
                         if (precision == 1)
                         {
-                            for (int iLay = 0; iLay < Naux; iLay++)
+                            for (int iList = 0; iList < nList; iList++)
                             {
                                 int node = br.ReadInt32();
                                 GetKrKc(node, nlay, nrow, ncol, out kl, out kr, out kc);
@@ -925,7 +925,7 @@ namespace EvnoMex
                         }
                         else if (precision == 2)
                         {
-                            for (int iLay = 0; iLay < Naux; iLay++)
+                            for (int iList = 0; iList < nList; iList++)
                             {
                                 int node = br.ReadInt32();
                                 GetKrKc(node, nlay, nrow, ncol, out kl, out kr, out kc);
