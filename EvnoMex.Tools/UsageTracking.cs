@@ -173,7 +173,6 @@ namespace EvnoMex
 						var readTask = result.Content.ReadAsAsync<Macaddress>();
 						readTask.Wait();
 
-						var addedMacaddress = readTask.Result;
 						isOk = true;
 					}
 					else
@@ -252,7 +251,6 @@ namespace EvnoMex
 						var readTask = result.Content.ReadAsAsync<Tools>();
 						readTask.Wait();
 
-						var addedTool = readTask.Result;
 						isOk = true;
 					}
 					else
@@ -279,7 +277,6 @@ namespace EvnoMex
 					{
 						var readTask = result.Content.ReadAsAsync<Tools>();
 						readTask.Wait();
-						var toolupdated = readTask.Result;
 						isOk = true;
 					}
 					else
@@ -319,7 +316,6 @@ namespace EvnoMex
 						{
 							var readTask = result.Content.ReadAsAsync<ToolUsage>();
 							readTask.Wait();
-							var newToolUsage = readTask.Result;
 							recordAsyncOK = true;
 						}
 						else
@@ -792,7 +788,6 @@ namespace EvnoMex
 					{
 						var readTask = result.Content.ReadAsAsync<Build>();
 						readTask.Wait();
-						var newBuildRec = readTask.Result;
 						isOk = true;
 					}
 					else
